@@ -1,0 +1,774 @@
+internal partial class Module1 {
+    internal static unsafe std.rp* ConstructCompressedPair(std.rp* pair, std._One_then_variadic_args_t tag, std.ri* _Val1) {
+        evk((std.rs*)pair);
+        return pair;
+    }
+    internal static unsafe std.rr* ForwardAllocator(std.rr* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe void SwapAllocators(std.ri* _Left, std.ri* _Right, std.ca tag) {
+    }
+    internal static unsafe void DestroyElements(cv.dq* first, cv.dq* last, std.ri* allocator, std.ca tag) {
+    }
+    internal static unsafe std.ri* CopyAllocator(std.ri* allocator, std.ri* _Right) {
+        return allocator;
+    }
+    internal static unsafe std.ri* AssignAllocator(std.ri* allocator, std.ri* _Right) {
+        return allocator;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe std.rv* AssignElementAllocator(std.rv* allocator, std.rv* other) {
+        return allocator;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool AllocatorsEqual(std.rr* left, std.rr* right) {
+        return true;
+    }
+    internal static unsafe void ConstructElement(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                eus(_Ptr, source);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe void ConstructElementMoved(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                eus(_Ptr, source);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe cv.dq* UnfancyElement(cv.dq* _Src) {
+        return _Src;
+    }
+    internal static unsafe cv.dq** StoreElementPointer(cv.dq** _Dest, cv.dq* _Src) {
+        *_Dest = _Src;
+        return _Dest;
+    }
+    internal static unsafe std._Any_tag* GetIteratorTag(std._Any_tag* tag, std.ca* category) {
+        return tag;
+    }
+    internal static unsafe cv.dq* ForwardElement(cv.dq* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe void ConstructElementWith(std.ri* allocator, cv.dq* _Ptr, cv.dq* source) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                eus(_Ptr, source);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe cv.dq* MoveElement(cv.dq* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe void ConstructElementViaTraits(std.rr* _Al, cv.dq* _Ptr, cv.dq* source) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                eus(_Ptr, source);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe void ConstructElementMovedViaTraits(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                eus(_Ptr, source);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe AppThread* InitThread(AppThread* thread) {
+        ResetThread(thread);
+        return thread;
+    }
+    internal static unsafe AppThread* InitThread(AppThread* thread, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool autoDelete) {
+        ResetThread(thread);
+        *(bool*)((nint)thread + 12) = autoDelete;
+        return thread;
+    }
+    internal static unsafe void DestroyThread(AppThread* thread) {
+        drf(thread);
+    }
+    internal static unsafe void ResetThread(AppThread* thread) {
+        *(int*)((nint)thread + 24) = 0;
+        *(int*)thread = -1;
+        *(int*)((nint)thread + 28) = -1;
+        *(int*)((nint)thread + 8) = 0;
+        *(sbyte*)((nint)thread + 12) = 0;
+        *(sbyte*)((nint)thread + 4) = 0;
+        *(int*)((nint)thread + 32) = -1;
+        *(int*)((nint)thread + 16) = 0;
+    }
+    internal static unsafe void ChangeThreadPriority(AppThread* thread, int threadPriority) {
+        *(int*)((nint)thread + 8) = threadPriority;
+        uint handle = (uint)(*(int*)thread);
+        if (handle != 0u && handle != uint.MaxValue) {
+            SetThreadPriority(handle, threadPriority);
+        }
+    }
+    internal static unsafe void ApplyThreadPriority(AppThread* thread) {
+        uint handle = (uint)(*(int*)thread);
+        if (handle != 0u && handle != uint.MaxValue) {
+            SetThreadPriority(handle, *(int*)((nint)thread + 8));
+        }
+    }
+    internal static unsafe void StopThreadIfRunning(AppThread* thread) {
+        if (*(byte*)((nint)thread + 4) != 0) {
+            drf(thread);
+        }
+    }
+    internal static unsafe void OnThreadStarted(AppThread* thread) {
+    }
+    internal static unsafe void OnThreadStopped(AppThread* thread) {
+    }
+    internal static unsafe int MessageBox(HWND__* hWnd, sbyte* lpText, sbyte* lpCaption, uint uType) {
+        return MessageBoxA(hWnd, lpText, lpCaption, uType);
+    }
+    internal static unsafe int CompareChars(sbyte* _First1, sbyte* _First2, uint _Count) {
+        if (_Count == 0u) {
+            return 0;
+        }
+        byte* left = (byte*)_First1;
+        byte* right = (byte*)_First2;
+        for (uint remaining = _Count; ; remaining--) {
+            if (*left < *right) {
+                return -1;
+            }
+            if (*left > *right) {
+                return 1;
+            }
+            if (remaining == 1u) {
+                return 0;
+            }
+            left++;
+            right++;
+        }
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool VersionLessThan(AppVersion* version, AppVersion* other) {
+        int* left = (int*)version;
+        int* right = (int*)other;
+        for (int i = 0; i < 4; i++) {
+            if (left[i] < right[i]) {
+                return true;
+            }
+            if (right[i] < left[i]) {
+                return false;
+            }
+        }
+        return false;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool VersionEquals(AppVersion* version, AppVersion* other) {
+        int* left = (int*)version;
+        int* right = (int*)other;
+        for (int i = 0; i < 4; i++) {
+            if (left[i] != right[i]) {
+                return false;
+            }
+        }
+        return true;
+    }
+    internal static unsafe int DirectoryExists(sbyte* dirName) {
+        uint attributes = GetFileAttributesA(dirName);
+        if (attributes == uint.MaxValue) {
+            return 0;
+        }
+        return (int)attributes & 16;
+    }
+    internal static unsafe int ToLowerChar(i.__l2.vd* lambda, byte c) {
+        return tolower(c);
+    }
+    internal static unsafe int ToLowerChar(i.__l10.ve* lambda, byte c) {
+        return tolower(c);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool WideStringEmpty(std.ez* text) {
+        return (byte)(*(int*)((nint)text + 16) == 0 ? 1 : 0) != 0;
+    }
+    internal static unsafe uint WideStringSize(std.ez* text) {
+        return (uint)(*(int*)((nint)text + 16));
+    }
+    internal static unsafe char* WideStringAt(std.ez* text, uint _Off) {
+        char* data;
+        if (8u <= (uint)(*(int*)((nint)text + 20))) {
+            data = *(char**)text;
+        } else {
+            data = (char*)text;
+        }
+        return (char*)((int)(_Off * 2u) + (nint)data);
+    }
+    internal static unsafe uint FindString(std.bk* text, std.bk* _Right, uint _Off) {
+        sbyte* data;
+        uint length = (uint)(*(int*)((nint)_Right + 16));
+        if (16u <= (uint)(*(int*)((nint)_Right + 20))) {
+            data = *(sbyte**)_Right;
+        } else {
+            data = (sbyte*)_Right;
+        }
+        return drx(text, data, _Off, length);
+    }
+    internal static unsafe uint StringSize(std.bk* text) {
+        return (uint)(*(int*)((nint)text + 16));
+    }
+    internal static unsafe std.bz* StringEnd(std.bk* text, std.bz* result) {
+        sbyte* data;
+        if (16u <= (uint)(*(int*)((nint)text + 20))) {
+            data = *(sbyte**)text;
+        } else {
+            data = (sbyte*)text;
+        }
+        *(sbyte**)result = data + *(int*)((nint)text + 16);
+        return result;
+    }
+    internal static unsafe std.bz* StringBegin(std.bk* text, std.bz* result) {
+        sbyte* data;
+        if (16u <= (uint)(*(int*)((nint)text + 20))) {
+            data = *(sbyte**)text;
+        } else {
+            data = (sbyte*)text;
+        }
+        *(sbyte**)result = data;
+        return result;
+    }
+    internal static unsafe std.bz* InitStringIterator(std.bz* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
+        *(sbyte**)iterator = _Parg;
+        return iterator;
+    }
+    internal static unsafe sbyte* GetCharAddress(std.hf* allocator, sbyte* _Val) {
+        return _Val;
+    }
+    internal static unsafe void TakeString(std.bk* text, std.bk* _Right) {
+        if ((uint)(*(int*)((nint)_Right + 20)) < 16u) {
+            uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
+            if (count != 0u) {
+                memmove((void*)text, (void*)_Right, count);
+            }
+        } else {
+            if (text != null) {
+                *(int*)text = *(int*)_Right;
+            }
+            *(int*)_Right = 0;
+        }
+        *(int*)((nint)text + 16) = *(int*)((nint)_Right + 16);
+        *(int*)((nint)text + 20) = *(int*)((nint)_Right + 20);
+        cvz(_Right, false, 0u);
+    }
+    internal static unsafe sbyte* ForwardChars(sbyte* _Val) {
+        return _Val;
+    }
+    internal static unsafe std.cd* InitConstStringIterator(std.cd* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
+        *(sbyte**)iterator = _Parg;
+        return iterator;
+    }
+    internal static unsafe std.bk* MoveString(std.bk* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe sbyte* MoveChars(sbyte* _Val) {
+        return _Val;
+    }
+    internal static unsafe sbyte* GetIteratorPointer(std.bz* iterator) {
+        return *(sbyte**)iterator;
+    }
+    internal static unsafe sbyte* UnfancyChars(sbyte* _Ptr) {
+        return _Ptr;
+    }
+    internal static unsafe std.bz* SetIteratorPointer(std.bz* iterator, sbyte* _Right) {
+        *(sbyte**)iterator = _Right;
+        return iterator;
+    }
+    internal static unsafe void GdiplusFree(void* in_pVoid) {
+        GdipFree(in_pVoid);
+    }
+    internal static unsafe void* GdiplusAlloc(uint in_size) {
+        return GdipAlloc(in_size);
+    }
+    internal static unsafe void GdiplusFreeArray(void* in_pVoid) {
+        GdipFree(in_pVoid);
+    }
+    internal static unsafe Gdiplus.Size* InitSize(Gdiplus.Size* size, int width, int height) {
+        *(int*)size = width;
+        *(int*)((nint)size + 4) = height;
+        return size;
+    }
+    internal static unsafe Gdiplus.Point* InitPoint(Gdiplus.Point* point) {
+        *(int*)((nint)point + 4) = 0;
+        *(int*)point = 0;
+        return point;
+    }
+    internal static unsafe Gdiplus.Point* InitPoint(Gdiplus.Point* point, int x, int y) {
+        *(int*)point = x;
+        *(int*)((nint)point + 4) = y;
+        return point;
+    }
+    internal static unsafe Gdiplus.Rect* InitRect(Gdiplus.Rect* rect, Gdiplus.Point* location, Gdiplus.Size* size) {
+        *(int*)rect = *(int*)location;
+        *(int*)((nint)rect + 4) = *(int*)((nint)location + 4);
+        *(int*)((nint)rect + 8) = *(int*)size;
+        *(int*)((nint)rect + 12) = *(int*)((nint)size + 4);
+        return rect;
+    }
+    internal static unsafe Gdiplus.Color* InitColor(Gdiplus.Color* color, byte a, byte r, byte g, byte b) {
+        *(int*)color = ((a << 8 | r) << 8 | g) << 8 | b;
+        return color;
+    }
+    internal static unsafe uint ColorValue(Gdiplus.Color* color) {
+        return (uint)(*(int*)color);
+    }
+    internal static uint MakeArgb(byte a, byte r, byte g, byte b) {
+        return (((uint)a << 8 | r) << 8 | g) << 8 | b;
+    }
+    internal static unsafe void SetNativeBrush(Gdiplus.Brush* brush, Gdiplus.GpBrush* nativeBrush) {
+        *(Gdiplus.GpBrush**)((nint)brush + 4) = nativeBrush;
+    }
+    internal static unsafe Gdiplus.Status SetBrushStatus(Gdiplus.Brush* brush, Gdiplus.Status status) {
+        if (status != Gdiplus.Status.Ok) {
+            *(Gdiplus.Status*)((nint)brush + 8) = status;
+            return status;
+        }
+        return Gdiplus.Status.Ok;
+    }
+    internal static unsafe Gdiplus.Pen* InitPen(Gdiplus.Pen* pen, Gdiplus.Color* color, float width) {
+        *(int*)pen = 0;
+        uint argb = (uint)(*(int*)color);
+        *(Gdiplus.Status*)((nint)pen + 4) = GdipCreatePen1(argb, width, Gdiplus.Unit.UnitWorld, (Gdiplus.GpPen**)pen);
+        return pen;
+    }
+    internal static unsafe void DestroyPen(Gdiplus.Pen* pen) {
+        GdipDeletePen(*(Gdiplus.GpPen**)pen);
+    }
+    internal static unsafe Gdiplus.Status SetPenDashStyle(Gdiplus.Pen* pen, Gdiplus.DashStyle dashStyle) {
+        return SetPenStatus(pen, GdipSetPenDashStyle(*(Gdiplus.GpPen**)pen, dashStyle));
+    }
+    internal static unsafe Gdiplus.Status SetPenStatus(Gdiplus.Pen* pen, Gdiplus.Status status) {
+        if (status != Gdiplus.Status.Ok) {
+            *(Gdiplus.Status*)((nint)pen + 4) = status;
+            return status;
+        }
+        return Gdiplus.Status.Ok;
+    }
+    internal static unsafe void DestroyGraphics(Gdiplus.Graphics* graphics) {
+        GdipDeleteGraphics(*(Gdiplus.GpGraphics**)graphics);
+    }
+    internal static unsafe Gdiplus.Status DrawLine(Gdiplus.Graphics* graphics, Gdiplus.Pen* pen, int x1, int y1, int x2, int y2) {
+        return SetGraphicsStatus(graphics, GdipDrawLineI(*(Gdiplus.GpGraphics**)graphics, *(Gdiplus.GpPen**)pen, x1, y1, x2, y2));
+    }
+    internal static unsafe Gdiplus.Status DrawLine(Gdiplus.Graphics* graphics, Gdiplus.Pen* pen, Gdiplus.Point* pt1, Gdiplus.Point* pt2) {
+        return DrawLine(graphics, pen, *(int*)pt1, *(int*)((nint)pt1 + 4), *(int*)pt2, *(int*)((nint)pt2 + 4));
+    }
+    internal static unsafe Gdiplus.Status DrawPolygon(Gdiplus.Graphics* graphics, Gdiplus.Pen* pen, Gdiplus.Point* points, int count) {
+        return SetGraphicsStatus(graphics, GdipDrawPolygonI(*(Gdiplus.GpGraphics**)graphics, *(Gdiplus.GpPen**)pen, points, count));
+    }
+    internal static unsafe Gdiplus.Status ClearGraphics(Gdiplus.Graphics* graphics, Gdiplus.Color* color) {
+        uint argb = (uint)(*(int*)color);
+        return SetGraphicsStatus(graphics, GdipGraphicsClear(*(Gdiplus.GpGraphics**)graphics, argb));
+    }
+    internal static unsafe Gdiplus.Status FillEllipse(Gdiplus.Graphics* graphics, Gdiplus.Brush* brush, Gdiplus.Rect* rect) {
+        return FillEllipse(graphics, brush, *(int*)rect, *(int*)((nint)rect + 4), *(int*)((nint)rect + 8), *(int*)((nint)rect + 12));
+    }
+    internal static unsafe Gdiplus.Status FillEllipse(Gdiplus.Graphics* graphics, Gdiplus.Brush* brush, int x, int y, int width, int height) {
+        return SetGraphicsStatus(graphics, GdipFillEllipseI(*(Gdiplus.GpGraphics**)graphics, *(Gdiplus.GpBrush**)((nint)brush + 4), x, y, width, height));
+    }
+    internal static unsafe void SetNativeGraphics(Gdiplus.Graphics* graphics, Gdiplus.GpGraphics* nativeGraphics) {
+        *(Gdiplus.GpGraphics**)graphics = nativeGraphics;
+    }
+    internal static unsafe Gdiplus.Status SetGraphicsStatus(Gdiplus.Graphics* graphics, Gdiplus.Status status) {
+        if (status != Gdiplus.Status.Ok) {
+            *(Gdiplus.Status*)((nint)graphics + 4) = status;
+            return status;
+        }
+        return Gdiplus.Status.Ok;
+    }
+    internal static double abs(double _Xx) {
+        return System.Math.Abs(_Xx);
+    }
+    internal static double CrossProduct(double Ax, double Ay, double Bx, double By, double Cx, double Cy) {
+        return (Ax - Bx) * (Cy - By) - (Ay - By) * (Cx - Bx);
+    }
+    internal static unsafe void OnPointMoved(WhiteboardContext* context, int x, int y) {
+    }
+    internal static unsafe void OnPointsCleared(WhiteboardContext* context) {
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool isInside(int circle_x, int circle_y, int rad, int x, int y) {
+        int dx = x - circle_x;
+        int inside;
+        if ((y - circle_y) * (y - circle_y) + dx * dx > rad * rad) {
+            inside = 0;
+        } else {
+            inside = 1;
+        }
+        return inside != 0;
+    }
+    internal static unsafe void* DeleteWhiteboardContext(WhiteboardContext* context, uint flags) {
+        dtv(context);
+        if ((flags & 1u) != 0u) {
+            delete((void*)context, 216u);
+        }
+        return (void*)context;
+    }
+    internal static uint convertOpenCVBitDepthToBits_L(int value) {
+        uint bits;
+        switch (value) {
+        case 0:
+        case 1:
+            bits = 8u;
+            break;
+        case 2:
+        case 3:
+            bits = 16u;
+            break;
+        case 4:
+        case 5:
+            bits = 32u;
+            break;
+        case 6:
+            bits = 64u;
+            break;
+        default:
+            bits = 0u;
+            break;
+        }
+        return bits;
+    }
+    internal static unsafe std.hd* SelectPointAllocator(std.hd* allocator, std.hd* source, std._Nil tag) {
+        return source;
+    }
+    internal static unsafe std.hd* GetPointAllocator(std.hu* pair) {
+        return (std.hd*)pair;
+    }
+    internal static unsafe std.hd* GetConstPointAllocator(std.hu* pair) {
+        return (std.hd*)pair;
+    }
+    internal static unsafe std.iq* CopyPointAllocator(std.iq* allocator, std.iq* _Al) {
+        return allocator;
+    }
+    internal static unsafe void DeallocatePoints(std.hd* allocator, point* _Ptr, uint _Count) {
+        ctt((void*)_Ptr, _Count, 16u);
+    }
+    internal static unsafe point* AllocatePoints(std.hd* allocator, uint _Count) {
+        return (point*)cts(_Count, 16u, true);
+    }
+    internal static unsafe std.hv* GetPointVectorData(std.hu* pair) {
+        return (std.hv*)pair;
+    }
+    internal static unsafe std.hv* GetConstPointVectorData(std.hu* pair) {
+        return (std.hv*)pair;
+    }
+    internal static unsafe uint MaxPointCount(std.hd* allocator, std._Nil tag) {
+        return 268435455u;
+    }
+    internal static unsafe point* AllocatePoints(std.iq* allocator, uint _Count) {
+        return (point*)cts(_Count, 16u, true);
+    }
+    internal static unsafe void DeallocatePoints(std.iq* allocator, point* _Ptr, uint _Count) {
+        ctt((void*)_Ptr, _Count, 16u);
+    }
+    internal static unsafe uint MaxPointCount(std.iq* _Al) {
+        return 268435455u;
+    }
+    internal static unsafe uint MaxPointCountOf(std.iq* allocator) {
+        return 268435455u;
+    }
+    internal static unsafe cv.dq* AddressOfElement(cv.dq* _Val) {
+        return _Val;
+    }
+    internal static unsafe point* AddressOfPoint(point* _Val) {
+        return _Val;
+    }
+    internal static unsafe point* UnfancyPoint(point* _Ptr) {
+        return _Ptr;
+    }
+    internal static unsafe std.hd* ForwardPointAllocator(std.hd* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator, std.iq* _Right) {
+        return allocator;
+    }
+    internal static unsafe std.hu* InitPointPair(std.hu* pair, std._Zero_then_variadic_args_t tag) {
+        ewa((std.hv*)pair);
+        return pair;
+    }
+    internal static unsafe void DestroyPoints(point* _First, point* _Last, std.hd* _Al) {
+    }
+    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator) {
+        return allocator;
+    }
+    internal static unsafe std.iq* InitPointAllocator(std.iq* allocator) {
+        return allocator;
+    }
+    internal static unsafe point* ForwardPoint(point* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe point* MovePoint(point* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe std.hd* MovePointAllocator(std.hd* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe std.hu* InitPointPair(std.hu* pair, std._One_then_variadic_args_t tag, std.hd* _Val1) {
+        ewa((std.hv*)pair);
+        return pair;
+    }
+    internal static unsafe std.iq* ForwardPointAllocator(std.iq* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe void DestroyPoints(point* first, point* last, std.hd* allocator, std.ca tag) {
+    }
+    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator, std.hd* _Right) {
+        return allocator;
+    }
+    internal static unsafe point* PassPoint(point* _Src) {
+        return _Src;
+    }
+    internal static unsafe point** StorePointPointer(point** _Dest, point* _Src) {
+        *_Dest = _Src;
+        return _Dest;
+    }
+    internal static unsafe void ConstructPoint(std.hd* allocator, point* _Ptr) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                evo(_Ptr);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe std._Trivially_copyable_ptr_iterator_tag* GetPointerTag(std._Trivially_copyable_ptr_iterator_tag* tag, point** first, point** last) {
+        return tag;
+    }
+    internal static unsafe void ConstructPoint(std.iq* _Al, point* _Ptr) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                evo(_Ptr);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe std._Trivially_copyable_ptr_iterator_tag* GetPointerTagForMove(std._Trivially_copyable_ptr_iterator_tag* tag, point** first, point** last) {
+        return tag;
+    }
+    internal static unsafe point* ForwardPointReference(point* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe void ConstructPointViaTraits(std.iq* allocator, point* _Ptr) {
+        bool constructed = false;
+        try {
+            if (_Ptr != null) {
+                evo(_Ptr);
+            }
+            constructed = true;
+        } finally {
+            if (!constructed) {
+                delete((void*)_Ptr, (void*)_Ptr);
+            }
+        }
+    }
+    internal static unsafe point* MovePointReference(point* _Arg) {
+        return _Arg;
+    }
+    internal static unsafe sbyte* strstr(sbyte* _String, sbyte* _SubString) {
+        return fbp(_String, _SubString);
+    }
+    internal static unsafe int CreateDirectory(sbyte* lpPathName, _SECURITY_ATTRIBUTES* lpSecurityAttributes) {
+        return CreateDirectoryA(lpPathName, lpSecurityAttributes);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsDeviceActive(AppDeviceManager* manager) {
+        return *(byte*)((nint)manager + 26) != 0;
+    }
+    internal static uint convertOpenCVBitDepthToBits(int value) {
+        uint bits;
+        switch (value) {
+        case 0:
+        case 1:
+            bits = 8u;
+            break;
+        case 2:
+        case 3:
+            bits = 16u;
+            break;
+        case 4:
+        case 5:
+            bits = 32u;
+            break;
+        case 6:
+            bits = 64u;
+            break;
+        default:
+            bits = 0u;
+            break;
+        }
+        return bits;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IntsEqual(int* _Left, int* _Right) {
+        return (byte)(*_Left == *_Right ? 1 : 0) != 0;
+    }
+    internal static int NoIndex() {
+        return -1;
+    }
+    internal static unsafe MapDZ.point* InitMapPoint(MapDZ.point* point) {
+        *(double*)point = 0d;
+        *(double*)((nint)point + 8) = 0d;
+        return point;
+    }
+    internal static unsafe MapDZ.point* InitMapPoint(MapDZ.point* point, double _x, double _y) {
+        *(double*)point = _x;
+        *(double*)((nint)point + 8) = _y;
+        return point;
+    }
+    internal static unsafe void DestroyEngine(AppWhiteboard* whiteboard) {
+        CWDT* engine;
+        uint handle = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (handle != 0u) {
+            exc(handle);
+            engine = *(CWDT**)((nint)whiteboard + 1360);
+            if (engine != null) {
+                exa(engine);
+                delete((void*)engine, 352u);
+            }
+        }
+    }
+    internal static unsafe void* DeleteEngine(CWDT* engine, uint flags) {
+        exa(engine);
+        if ((flags & 1u) != 0u) {
+            delete((void*)engine, 352u);
+        }
+        return (void*)engine;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsMapReady(AppWhiteboard* whiteboard) {
+        return ewl((MapDZ.mapDeepZoom*)whiteboard);
+    }
+    internal static unsafe void UpdateMap(AppWhiteboard* whiteboard) {
+        exr((MapDZ.mapDeepZoom*)whiteboard);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool StartEngine(AppWhiteboard* whiteboard) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine == 0u) {
+            return false;
+        }
+        exd(engine, true);
+        return true;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool StopEngine(AppWhiteboard* whiteboard) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine == 0u) {
+            return false;
+        }
+        exe(engine);
+        return true;
+    }
+    internal static unsafe void ProcessFrame(AppWhiteboard* whiteboard, void* pFrameData, uint frameSize, int frameWidth, int frameHeight, long frameTimeStamp) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine != 0u) {
+            exg(engine, pFrameData, frameSize, frameWidth, frameHeight, frameTimeStamp);
+        }
+    }
+    internal static unsafe int IndexOfSmallest(AppWhiteboard* whiteboard, double* pts) {
+        double smallest = pts[0];
+        int index = 0;
+        for (int i = 1; i < 4; i++) {
+            if (pts[i] < smallest) {
+                smallest = pts[i];
+                index = i;
+            }
+        }
+        return index;
+    }
+    internal static unsafe int IndexOfLargest(AppWhiteboard* whiteboard, double* pts) {
+        double largest = pts[0];
+        int index = 0;
+        for (int i = 1; i < 4; i++) {
+            if (pts[i] > largest) {
+                largest = pts[i];
+                index = i;
+            }
+        }
+        return index;
+    }
+    internal static unsafe void EnableEngineFeature(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine != 0u) {
+            exh(engine, enable);
+        }
+    }
+    internal static unsafe void EnableEngineOverlay(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine != 0u) {
+            exi(engine, enable);
+        }
+    }
+    internal static unsafe void SetSnapshotLocation(AppWhiteboard* whiteboard, sbyte* snapShotLocation) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine != 0u) {
+            exj(engine, snapShotLocation);
+        }
+    }
+    internal static unsafe void TakeSnapshot(AppWhiteboard* whiteboard) {
+        uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
+        if (engine != 0u) {
+            exk(engine);
+        }
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsSentryOk(std.ec.sentry* sentry) {
+        return *(byte*)((nint)sentry + 4) != 0;
+    }
+    internal static unsafe VideoFrame* InitVideoFrame(VideoFrame* frame) {
+        *(int*)frame = 0;
+        *(int*)((nint)frame + 24) = 0;
+        return frame;
+    }
+    internal static unsafe void ReleaseVideoFrame(VideoFrame* frame) {
+        uint buffer = (uint)(*(int*)frame);
+        if (buffer != 0u) {
+            eva(buffer);
+        }
+    }
+    internal static unsafe void ResetVideoDevice(BaseVideoDevice* device) {
+        *(int*)((nint)device + 8) = 0;
+        esf((VideoQueue*)((nint)device + 96));
+        esf((VideoQueue*)((nint)device + 140));
+    }
+}

@@ -1,0 +1,945 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal partial class Module1
+{
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool GetVideoFrames(BaseVideoDevice* device, byte** yuy2Frame, uint* yuy2FrameSize, uint* yuy2FrameW, uint* yuy2FrameH, byte** scaledFrame, uint* scaledFrameSize, uint* scaledFrameW, uint* scaledFrameH)
+	{
+		bool result = false;
+		int index = *(int*)((nint)device + 8);
+		BaseVideoDevice* slot = (BaseVideoDevice*)((nint)device + index * 40);
+		if (ese((VideoQueue*)((nint)device + 96), (VideoFrame*)((nint)slot + 16), 100u, true))
+		{
+			*(int*)yuy2Frame = *(int*)((nint)slot + 16);
+			*(int*)yuy2FrameW = *(int*)((nint)slot + 20);
+			*(int*)yuy2FrameH = *(int*)((nint)slot + 24);
+			*(int*)yuy2FrameSize = *(int*)((nint)slot + 40);
+			if (ese((VideoQueue*)((nint)device + 140), (VideoFrame*)((nint)slot + 56), 100u, true))
+			{
+				*(int*)scaledFrame = *(int*)((nint)slot + 56);
+				*(int*)scaledFrameW = *(int*)((nint)slot + 60);
+				*(int*)scaledFrameH = *(int*)((nint)slot + 64);
+				*(int*)scaledFrameSize = *(int*)((index + 2) * 40 + (nint)device);
+				result = true;
+				*(int*)((nint)device + 8) = 0;
+			}
+		}
+		return result;
+	}
+
+	internal unsafe static Gdiplus.Rect* InitRect(Gdiplus.Rect* rect, int x, int y, int width, int height)
+	{
+		*(int*)rect = x;
+		*(int*)((nint)rect + 4) = y;
+		*(int*)((nint)rect + 8) = width;
+		*(int*)((nint)rect + 12) = height;
+		return rect;
+	}
+
+	internal unsafe static Gdiplus.Status SetImageStatus(Gdiplus.Image* image, Gdiplus.Status status)
+	{
+		if (status != Gdiplus.Status.Ok)
+		{
+			*(int*)((nint)image + 8) = (int)status;
+			return status;
+		}
+		return Gdiplus.Status.Ok;
+	}
+
+	internal unsafe static Gdiplus.Status DrawImage(Gdiplus.Graphics* graphics, Gdiplus.Image* image, int x, int y, int width, int height)
+	{
+		Gdiplus.GpImage* nativeImage = (image != null) ? (Gdiplus.GpImage*)(*(int*)((nint)image + 4)) : null;
+		Gdiplus.Status status = GdipDrawImageRectI((Gdiplus.GpGraphics*)(*(int*)graphics), nativeImage, x, y, width, height);
+		if (status != Gdiplus.Status.Ok)
+		{
+			*(int*)((nint)graphics + 4) = (int)status;
+			return status;
+		}
+		return Gdiplus.Status.Ok;
+	}
+
+	internal unsafe static void SetNativeImage(Gdiplus.Image* image, Gdiplus.GpImage* nativeImage)
+	{
+		*(int*)((nint)image + 4) = (int)nativeImage;
+	}
+
+	internal unsafe static Gdiplus.Status LockBits(Gdiplus.Bitmap* bitmap, Gdiplus.Rect* rect, uint flags, int format, Gdiplus.BitmapData* lockedBitmapData)
+	{
+		Gdiplus.Status status = GdipBitmapLockBits((Gdiplus.GpBitmap*)(*(int*)((nint)bitmap + 4)), rect, flags, format, lockedBitmapData);
+		if (status != Gdiplus.Status.Ok)
+		{
+			*(int*)((nint)bitmap + 8) = (int)status;
+			return status;
+		}
+		return Gdiplus.Status.Ok;
+	}
+
+	internal unsafe static Gdiplus.Status UnlockBits(Gdiplus.Bitmap* bitmap, Gdiplus.BitmapData* lockedBitmapData)
+	{
+		Gdiplus.Status status = GdipBitmapUnlockBits((Gdiplus.GpBitmap*)(*(int*)((nint)bitmap + 4)), lockedBitmapData);
+		if (status != Gdiplus.Status.Ok)
+		{
+			*(int*)((nint)bitmap + 8) = (int)status;
+			return status;
+		}
+		return Gdiplus.Status.Ok;
+	}
+
+	internal unsafe static CameraStateManager* ConstructCameraStateManager(CameraStateManager* manager)
+	{
+		elj(manager);
+		return manager;
+	}
+
+	internal unsafe static void DestroyCameraStateManager(CameraStateManager* manager)
+	{
+		FreeFrameBuffers(manager);
+	}
+
+	internal unsafe static void ReleaseCameraStateManager(CameraStateManager* manager)
+	{
+		FreeFrameBuffers(manager);
+	}
+
+	internal unsafe static void GetCameraFrame(CameraStateManager* manager, int cameraState, byte** videoFrameYUV2, uint* yuvFrameSize, uint* frameWidth, uint* frameHeight)
+	{
+		if ((uint)cameraState <= 9u)
+		{
+			*(int*)videoFrameYUV2 = *(int*)((nint)manager + 32);
+			*(int*)frameWidth = *(int*)((nint)manager + 36);
+			uint height = (uint)(*(int*)((nint)manager + 40));
+			*(int*)frameHeight = (int)height;
+			*(int*)yuvFrameSize = *(int*)frameWidth * (int)height * 2;
+		}
+	}
+
+	internal unsafe static void GetCameraFrame(CameraStateManager* manager, int cameraState, byte** videoFrameYUV2, uint* yuvFrameSize, uint* frameWidth, uint* frameHeight, byte** scaledFrame, uint* scaledFrameSize, uint* scaledFrameW, uint* scaledFrameH)
+	{
+		if ((uint)cameraState <= 9u)
+		{
+			*(int*)videoFrameYUV2 = *(int*)((nint)manager + 32);
+			*(int*)frameWidth = *(int*)((nint)manager + 36);
+			uint height = (uint)(*(int*)((nint)manager + 40));
+			*(int*)frameHeight = (int)height;
+			*(int*)yuvFrameSize = *(int*)frameWidth * (int)height * 2;
+			*(int*)scaledFrame = *(int*)((nint)manager + 24);
+			*(int*)scaledFrameW = 1024;
+			*(int*)scaledFrameH = 288;
+			*(int*)scaledFrameSize = *(int*)scaledFrameW * 864;
+		}
+	}
+
+	internal unsafe static void FreeFrameBuffers(CameraStateManager* manager)
+	{
+		CameraStateManager* entry = manager;
+		uint count = 11u;
+		do
+		{
+			uint scaledBuffer = (uint)(*(int*)((nint)entry + 8));
+			if (scaledBuffer != 0u)
+			{
+				free((void*)scaledBuffer);
+				*(int*)((nint)entry + 8) = 0;
+			}
+			uint buffer = (uint)(*(int*)entry);
+			if (buffer != 0u)
+			{
+				free((void*)buffer);
+				*(int*)entry = 0;
+			}
+			entry = (CameraStateManager*)((nint)entry + 24);
+			count--;
+		}
+		while (count > 0u);
+		uint owned = (uint)(*(int*)((nint)manager + 264));
+		if (owned != 0u)
+		{
+			ext(owned);
+			*(int*)((nint)manager + 264) = 0;
+		}
+	}
+
+	internal unsafe static void* DeleteGraphics(Gdiplus.Graphics* graphics, uint flags)
+	{
+		GdipDeleteGraphics((Gdiplus.GpGraphics*)(*(int*)graphics));
+		if ((flags & 1u) != 0u)
+		{
+			if ((flags & 4u) == 0u)
+			{
+				GdipFree((void*)graphics);
+			}
+			else
+			{
+				delete((void*)graphics, 8u);
+			}
+		}
+		return (void*)graphics;
+	}
+
+	internal unsafe static uint GetStringLength(std.bk* str)
+	{
+		return (uint)(*(int*)((nint)str + 16));
+	}
+
+	internal unsafe static std.bk* AssignString(std.bk* str, sbyte* _Ptr)
+	{
+		uint length;
+		if (*_Ptr == 0)
+		{
+			length = 0u;
+		}
+		else
+		{
+			sbyte* end = _Ptr;
+			do
+			{
+				end = end + 1;
+			}
+			while (*end != 0);
+			length = (uint)(int)((nint)end - (nint)_Ptr);
+		}
+		return elv(str, _Ptr, length);
+	}
+
+	internal unsafe static std.bk* AssignString(std.bk* str, std.bk* _Right)
+	{
+		return elv(str, _Right, 0u, uint.MaxValue);
+	}
+
+	internal unsafe static std.bk* SetString(std.bk* str, std.bk* _Right)
+	{
+		return elv(str, _Right, 0u, uint.MaxValue);
+	}
+
+	internal unsafe static std.bk* SetString(std.bk* str, sbyte* _Ptr)
+	{
+		uint length;
+		if (*_Ptr == 0)
+		{
+			length = 0u;
+		}
+		else
+		{
+			sbyte* end = _Ptr;
+			do
+			{
+				end = end + 1;
+			}
+			while (*end != 0);
+			length = (uint)(int)((nint)end - (nint)_Ptr);
+		}
+		return elv(str, _Ptr, length);
+	}
+
+	internal unsafe static std.bk* ForwardString(std.bk* _Arg)
+	{
+		return _Arg;
+	}
+
+	[STAThread]
+	internal static int main(string[] args)
+	{
+		ApplicationMain application = new ApplicationMain(args);
+		return application.Run();
+	}
+
+	internal unsafe static uint GetWideStringLength(char* _First)
+	{
+		uint result;
+		if (*(ushort*)_First == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			char* end = _First;
+			do
+			{
+				end = end + 1;
+			}
+			while (*(short*)end != 0);
+			result = (uint)(int)(((nint)end - (nint)_First) / 2);
+		}
+		return result;
+	}
+
+	internal unsafe static void SetDeviceEnabled(AppDeviceManager* manager, [MarshalAs(UnmanagedType.U1)] bool enabled)
+	{
+		*(bool*)((nint)manager + 26) = enabled;
+	}
+
+	internal unsafe static void StartDeviceTimer(AppDeviceManager* manager)
+	{
+		QueryPerformanceCounter((_LARGE_INTEGER*)((nint)manager + 80));
+	}
+
+	internal unsafe static void* DeleteAppDeviceManager(AppDeviceManager* manager, uint flags)
+	{
+		daa(manager);
+		if ((flags & 1u) != 0u)
+		{
+			delete((void*)manager, 120u);
+		}
+		return (void*)manager;
+	}
+
+	internal unsafe static std.bx* GetWideStringEnd(std.ez* str, std.bx* iterator)
+	{
+		char* data = ((8u <= (uint)(*(int*)((nint)str + 20))) ? ((char*)(*(int*)str)) : ((char*)str));
+		*(int*)iterator = (int)(*(int*)((nint)str + 16) * 2 + (nint)data);
+		return iterator;
+	}
+
+	internal unsafe static std.bx* GetWideStringBegin(std.ez* str, std.bx* iterator)
+	{
+		char* data = ((8u <= (uint)(*(int*)((nint)str + 20))) ? ((char*)(*(int*)str)) : ((char*)str));
+		*(int*)iterator = (int)data;
+		return iterator;
+	}
+
+	internal unsafe static std.bk* CopyAssignString(std.bk* str, std.bk* _Right)
+	{
+		if ((nint)str != (nint)_Right)
+		{
+			cvz(str, true, 0u);
+			dse(str, _Right);
+		}
+		return str;
+	}
+
+	internal unsafe static std.bx* InitWideIterator(std.bx* iterator, char* _Parg, std._Container_base0* _Pstring)
+	{
+		*(int*)iterator = (int)_Parg;
+		return iterator;
+	}
+
+	internal unsafe static char* GetIteratorValue(std.ia* iterator, char* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static sbyte* GetStringPointer(std.bz* str)
+	{
+		return (sbyte*)(*(int*)str);
+	}
+
+	internal unsafe static void InitAllocator(std.gk* container, std.hf* _Al)
+	{
+	}
+
+	internal unsafe static std.ez* AssignWideString(std.ez* str, char* _Ptr)
+	{
+		uint length;
+		if (*(ushort*)_Ptr == 0)
+		{
+			length = 0u;
+		}
+		else
+		{
+			char* end = _Ptr;
+			do
+			{
+				end = end + 1;
+			}
+			while (*(short*)end != 0);
+			length = (uint)(int)(((nint)end - (nint)_Ptr) / 2);
+		}
+		return cwv(str, _Ptr, length);
+	}
+
+	internal unsafe static char* ToCharPointer(char* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static std.cc* InitConstIterator(std.cc* iterator, char* _Parg, std._Container_base0* _Pstring)
+	{
+		*(int*)iterator = (int)_Parg;
+		return iterator;
+	}
+
+	internal unsafe static sbyte* GetIteratorPointer(std.cd* iterator)
+	{
+		return (sbyte*)(*(int*)iterator);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IsInsideWideString(std.ez* str, char* _Ptr)
+	{
+		if (_Ptr != null)
+		{
+			uint capacity = (uint)(*(int*)((nint)str + 20));
+			char* begin = ((8u <= capacity) ? ((char*)(*(int*)str)) : ((char*)str));
+			if ((nuint)(nint)_Ptr >= (nuint)(nint)begin)
+			{
+				char* data = ((8u <= capacity) ? ((char*)(*(int*)str)) : ((char*)str));
+				if ((nuint)(*(int*)((nint)str + 16) * 2 + (nint)data) > (nuint)(nint)_Ptr)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IteratorsEqual(std.cd* iterator, std.cd* _Right)
+	{
+		return *(int*)iterator == *(int*)_Right;
+	}
+
+	internal unsafe static void CheckIteratorCompatibility(std.cd* left, std.cd* right)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool CompareContainers(std.hf* _Left, std.hf* _Right)
+	{
+		return false;
+	}
+
+	internal unsafe static void SwapContainers(std.hf* _Left, std.hf* _Right)
+	{
+	}
+
+	internal unsafe static char* UncheckedChars(char* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static std.ia* PassIterator(std.ia* iterator)
+	{
+		return iterator;
+	}
+
+	internal unsafe static std.ig* PassIteratorBase(std.ig* iterator)
+	{
+		return iterator;
+	}
+
+	internal unsafe static int IteratorDifference(std.cd* iterator, std.cd* _Right)
+	{
+		return *(int*)iterator - *(int*)_Right;
+	}
+
+	internal unsafe static int StringIteratorDifference(std.bz* iterator, std.cd* _Right)
+	{
+		return *(int*)iterator - *(int*)_Right;
+	}
+
+	internal unsafe static void ConstructFromRange(std.bk* str, char* _First, char* _Last, std.forward_iterator_tag tag)
+	{
+		ely(str, (uint)(int)(((nint)_Last - (nint)_First) / 2));
+		std.input_iterator_tag inputTag = default(std.input_iterator_tag);
+		ene(str, _First, _Last, inputTag);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ContainersCompatible(std.hf* _Left, std.hf* _Right)
+	{
+		return true;
+	}
+
+	internal unsafe static void SwapContainers(std.hf* _Left, std.hf* _Right, std.ca tag)
+	{
+	}
+
+	internal unsafe static char* DereferenceWideIterator(std.bx* iterator)
+	{
+		return (char*)(*(int*)iterator);
+	}
+
+	internal unsafe static char* RewrapChars(char* _Ptr)
+	{
+		return _Ptr;
+	}
+
+	internal unsafe static std.hf* AssignContainer(std.hf* container, std.hf* _Right)
+	{
+		return container;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IteratorBasesEqual(std.ie* left, std.ie* right)
+	{
+		return true;
+	}
+
+	internal unsafe static std.ie* PassIteratorArgument(std.ie* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal unsafe static int Distance(char* _First, char* _Last)
+	{
+		return (int)(((nint)_Last - (nint)_First) / 2);
+	}
+
+	internal unsafe static std.hf* AdoptIterator(std.hf* container, std.ie* _Right)
+	{
+		return container;
+	}
+
+	internal unsafe static int Distance(char* _First, char* _Last, std.random_access_iterator_tag tag)
+	{
+		return (int)(((nint)_Last - (nint)_First) / 2);
+	}
+
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, std.bk* keyValue)
+	{
+		uint length = (uint)(*(int*)((nint)keyValue + 16));
+		sbyte* value = ((16u <= (uint)(*(int*)((nint)keyValue + 20))) ? ((sbyte*)(*(int*)keyValue)) : ((sbyte*)keyValue));
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
+		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 1u, (byte*)value, length + 1u);
+	}
+
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, double* keyValue)
+	{
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
+		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 3u, (byte*)keyValue, 8u);
+	}
+
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, uint* keyValue)
+	{
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
+		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 4u, (byte*)keyValue, 4u);
+	}
+
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, int* keyValue)
+	{
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
+		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 4u, (byte*)keyValue, 4u);
+	}
+
+	internal static int ConsoleGracefulClosingHandler(uint CEvent)
+	{
+		return 0;
+	}
+
+	internal unsafe static void ReleaseJson(json_t* json)
+	{
+		if (json != null)
+		{
+			uint refCount = (uint)(*(int*)((nint)json + 4));
+			if (refCount != uint.MaxValue)
+			{
+				uint remaining = refCount - 1u;
+				*(int*)((nint)json + 4) = (int)remaining;
+				if (remaining == 0u)
+				{
+					json_delete(json);
+				}
+			}
+		}
+	}
+
+	internal unsafe static void* DeleteHttpClientRequest(HTTPClientRequest* request, uint flags)
+	{
+		eom(request);
+		if ((flags & 1u) != 0u)
+		{
+			delete((void*)request, 16u);
+		}
+		return (void*)request;
+	}
+
+	internal unsafe static void StopCloudRequest(AppCloud* cloud)
+	{
+		*(sbyte*)((nint)cloud + 796) = 1;
+		uint request = (uint)(*(int*)((nint)cloud + 792));
+		if (request != 0u)
+		{
+			CancelRequest((HTTPClientRequest*)request);
+		}
+	}
+
+	internal unsafe static uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, sbyte* lpBuffer, uint nSize, sbyte** Arguments)
+	{
+		return FormatMessageA(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
+	}
+
+	internal unsafe static int DeleteFile(sbyte* lpFileName)
+	{
+		return DeleteFileA(lpFileName);
+	}
+
+	internal unsafe static void CancelRequest(HTTPClientRequest* request)
+	{
+		*(sbyte*)((nint)request + 12) = 1;
+	}
+
+	[SpecialName]
+	internal unsafe static CRegistryKey* InitRegistryKey(CRegistryKey* registryKey, CRegistryKey* key)
+	{
+		*(int*)registryKey = *(int*)key;
+		return registryKey;
+	}
+
+	internal unsafe static CRegistryKey* InitRegistryKey(CRegistryKey* registryKey)
+	{
+		*(int*)registryKey = -1;
+		return registryKey;
+	}
+
+	internal unsafe static void CloseRegistryKey(CRegistryKey* key)
+	{
+		uint handle = (uint)(*(int*)key);
+		if (handle != 0u && handle != uint.MaxValue)
+		{
+			RegCloseKey((HKEY__*)handle);
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool OpenSubKey(CRegistryKey* key, std.bk* subKeyName, CRegistryKey* subKey)
+	{
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)subKeyName + 20))) ? ((sbyte*)(*(int*)subKeyName)) : ((sbyte*)subKeyName));
+		return RegOpenKeyExA((HKEY__*)(*(int*)key), name, 0u, 983103u, (HKEY__**)subKey) == 0;
+	}
+
+	internal unsafe static void DeleteSubKeyTree(CRegistryKey* key, std.bk* subKeyName)
+	{
+		sbyte* name = ((16u <= (uint)(*(int*)((nint)subKeyName + 20))) ? ((sbyte*)(*(int*)subKeyName)) : ((sbyte*)subKeyName));
+		RegDeleteTreeA((HKEY__*)(*(int*)key), name);
+	}
+
+	internal static void InitFloatField()
+	{
+		cov = (float)col;
+	}
+
+	internal unsafe static CTimer* InitTimer(CTimer* timer)
+	{
+		QueryPerformanceCounter((_LARGE_INTEGER*)timer);
+		return timer;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseGetSupportedResolution(BaseVideoDevice* device, int* supportedWidth, int* supportedHeight, [MarshalAs(UnmanagedType.U1)] bool deepZoomEnabled, [MarshalAs(UnmanagedType.U1)] bool bReadUSB2State, [MarshalAs(UnmanagedType.U1)] bool bForce3840)
+	{
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseInitialize(BaseVideoDevice* device)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseUninitialize(BaseVideoDevice* device)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseIsReady(BaseVideoDevice* device)
+	{
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseIsStreaming(BaseVideoDevice* device)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseSetUsb2State(BaseVideoDevice* device, [MarshalAs(UnmanagedType.U1)] bool usb2State)
+	{
+	}
+
+	internal unsafe static void BaseGetVideoFrame(BaseVideoDevice* device, byte** videoFrame, uint* frameSize, uint* frameWidth, uint* frameHeight, bool* bFrameReceivedFromDevice)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseScaleFrame(BaseVideoDevice* device, byte* inputFrame, uint inputFrameSize, uint inputFrameW, uint inputFrameHeight, byte** outputFrame, uint* outputFrameSize, uint* outputFrameWidth, uint* outputFrameHeight)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseProcessFrame(BaseVideoDevice* device, byte* frameData, uint frameSize, uint frameWidth, uint frameHeight)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseConnect(BaseVideoDevice* device, int numAttempts)
+	{
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseOpenDevice(BaseVideoDevice* device, sbyte* deviceName)
+	{
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseGetProperty(BaseVideoDevice* device, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseSetProperty(BaseVideoDevice* device, int propertyType, int value)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseGetAutoProperty(BaseVideoDevice* device, int propertyType, int* autoEnabled, int* currentVal)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseSetAutoProperty(BaseVideoDevice* device, int propertyType, int enableAuto, int value)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseGetControl(BaseVideoDevice* device, int controlType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseSetControl(BaseVideoDevice* device, int propertyType, int value)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool BaseGetPanTiltZoom(BaseVideoDevice* device, int* currentPanVal, int* currentTiltVal, int* currentZoomVal)
+	{
+		return true;
+	}
+
+	internal unsafe static void BaseSetPanTiltZoom(BaseVideoDevice* device, int currentPanVal, int currentTiltVal, int currentZoomVal)
+	{
+	}
+
+	internal unsafe static void BaseSetStatus(BaseVideoDevice* device, [MarshalAs(UnmanagedType.U1)] bool status)
+	{
+	}
+
+	internal unsafe static void SetStatus(USBVideoDevice* device, [MarshalAs(UnmanagedType.U1)] bool status)
+	{
+		*(bool*)((nint)device + 606) = status;
+	}
+
+	internal unsafe static CAMERA_STATE GetCameraState(USBVideoDevice* device)
+	{
+		return *(CAMERA_STATE*)((byte*)device + 192uL);
+	}
+
+	internal unsafe static void SetCameraState(USBVideoDevice* device, CAMERA_STATE state)
+	{
+		*(int*)((nint)device + 192) = (int)state;
+	}
+
+	internal unsafe static void SetUsb2State(USBVideoDevice* device, [MarshalAs(UnmanagedType.U1)] bool usb2State)
+	{
+		*(bool*)((nint)device + 473) = usb2State;
+	}
+
+	internal unsafe static void* DeleteWebCam(pcWebCam* webCam, uint flags)
+	{
+		eyz(webCam);
+		if ((flags & 1u) != 0u)
+		{
+			delete((void*)webCam, 360u);
+		}
+		return (void*)webCam;
+	}
+
+	internal unsafe static void ResetCameraState(USBVideoDevice* device)
+	{
+		*(int*)((nint)device + 192) = 5;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool Connect(USBVideoDevice* device, int numAttempts)
+	{
+		return true;
+	}
+
+	internal unsafe static void ShutdownGraph(USBVideoDevice* device)
+	{
+		ezn((pcWebCam*)(*(int*)((nint)device + 468)));
+	}
+
+	internal unsafe static void StartPreview(USBVideoDevice* device)
+	{
+		ezo((pcWebCam*)(*(int*)((nint)device + 468)));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool OpenDevice(USBVideoDevice* device, sbyte* deviceName)
+	{
+		int result = ((*(int*)((nint)device + 192) != 5) ? 1 : 0);
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool GetProperty(USBVideoDevice* device, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+	{
+		return ezf((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, currentVal, minVal, maxVal, defaultVal);
+	}
+
+	internal unsafe static void SetProperty(USBVideoDevice* device, int propertyType, int value)
+	{
+		ezg((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
+	}
+
+	internal unsafe static void SetAutoProperty(USBVideoDevice* device, int propertyType, int enableAuto, int value)
+	{
+		bool autoEnabled = enableAuto > 0;
+		ezi((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, autoEnabled, value);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool GetControl(USBVideoDevice* device, int controlType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+	{
+		return ezj((pcWebCam*)(*(int*)((nint)device + 468)), controlType, currentVal, minVal, maxVal, defaultVal);
+	}
+
+	internal unsafe static void SetControl(USBVideoDevice* device, int propertyType, int value)
+	{
+		ezk((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool GetPanTiltZoom(USBVideoDevice* device, int* currentPanVal, int* currentTiltVal, int* currentZoomVal)
+	{
+		return ezl((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
+	}
+
+	internal unsafe static void SetPanTiltZoom(USBVideoDevice* device, int currentPanVal, int currentTiltVal, int currentZoomVal)
+	{
+		ezm((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
+	}
+
+	internal unsafe static void LoadDefaultProperties(USBVideoDevice* device)
+	{
+		USBVideoDevice* webCam = (USBVideoDevice*)((nint)device + 468);
+		USBVideoDevice* entry = (USBVideoDevice*)((nint)device + 484);
+		int propertyType = 0;
+		do
+		{
+			USBVideoDevice* range = (USBVideoDevice*)((nint)entry - 8);
+			USBVideoDevice* current = (USBVideoDevice*)((nint)entry + 4);
+			ezf((pcWebCam*)(*(int*)webCam), propertyType, (int*)current, (int*)range, (int*)((nint)range + 4), (int*)entry);
+			*(int*)current = *(int*)entry;
+			++propertyType;
+			entry = (USBVideoDevice*)((nint)entry + 16);
+		}
+		while (propertyType < 5);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IsStringEmpty(std.bk* str)
+	{
+		return *(int*)((nint)str + 16) == 0;
+	}
+
+	internal unsafe static void ClearQueue(VideoQueue* queue)
+	{
+		_RTL_CRITICAL_SECTION* section = (_RTL_CRITICAL_SECTION*)((nint)queue + 12);
+		EnterCriticalSection(section);
+		*(int*)((nint)queue + 4) = 0;
+		*(int*)((nint)queue + 8) = 0;
+		LeaveCriticalSection(section);
+	}
+
+	internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
+	{
+		throw new f.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+	}
+
+	internal static void ThrowModuleLoadException(string errorMessage)
+	{
+		throw new f.ModuleLoadException(errorMessage);
+	}
+
+	internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
+	{
+		throw new f.ModuleLoadException(errorMessage, innerException);
+	}
+
+	internal static void RegisterModuleUninitializer(EventHandler handler)
+	{
+		f.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Guid FromGuid(_GUID* guid)
+	{
+		return new Guid((uint)(*(int*)guid), *(ushort*)((byte*)guid + 4uL), *(ushort*)((byte*)guid + 6uL), *(byte*)((byte*)guid + 8uL), *(byte*)((byte*)guid + 9uL), *(byte*)((byte*)guid + 10uL), *(byte*)((byte*)guid + 11uL), *(byte*)((byte*)guid + 12uL), *(byte*)((byte*)guid + 13uL), *(byte*)((byte*)guid + 14uL), *(byte*)((byte*)guid + 15uL));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool __scrt_is_safe_for_managed_code()
+	{
+		if (__scrt_native_dllmain_reason > 1u)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static int DefaultDomainCallback(void* cookie)
+	{
+		GC.KeepAlive(int.MaxValue);
+		return 0;
+	}
+
+	[SecuritySafeCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsInitializationNeeded()
+	{
+		if (esp() && !cru || esq() && !csb && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool GetInitializedFlag()
+	{
+		return crs;
+	}
+
+	internal static void ResetInitCount()
+	{
+		crw = 0;
+	}
+
+	internal static void ResetUninitCount()
+	{
+		crq = 0;
+	}
+
+	internal static void ClearInitFlag()
+	{
+		crz = false;
+	}
+
+	internal static void ResetInitProgress()
+	{
+		csa = f.Progress.NotStarted;
+	}
+
+	internal static void ResetNativeProgress()
+	{
+		crx = f.Progress.NotStarted;
+	}
+
+	internal static void ResetProcessProgress()
+	{
+		cro = f.Progress.NotStarted;
+	}
+
+	internal static void ResetDomainProgress()
+	{
+		crr = f.Progress.NotStarted;
+	}
+}
