@@ -107,7 +107,7 @@ public partial class AppForm : System.Windows.Forms.Form
         m_MinimizeButton.GetPushButton().BackColor = AppUIControls.get().darkGrayColor;
         m_MinimizeButton.GetPushButton().BringToFront();
 
-        m_LogoImage = System.Drawing.Image.FromFile(AppGlobals.getAppPath()+"Resources\\form_logo.PNG");
+        m_LogoImage = System.Drawing.Image.FromFile(AppGlobals.getAppPath()+"Resources/form_logo.PNG");
         m_LogoButton = AppUIControls.get().AddPictureControl(this, 16, 10, m_LogoImage.Width, m_LogoImage.Height, AnchorStyles.None, null, true);
         m_LogoButton.Image = m_LogoImage;
         m_LogoButton.BackColor = Color.Transparent;

@@ -29,11 +29,11 @@ public partial class AppHelper : IDisposable
         AppAutoUpdate* autoUpdate = m_AutoUpdate;
         if (autoUpdate != null)
         {
-            Module1.cus(autoUpdate);
+            Module1.StopAutoUpdate(autoUpdate);
             autoUpdate = m_AutoUpdate;
             if (autoUpdate != null)
             {
-                Module1.cul(autoUpdate);
+                Module1.DestroyAutoUpdate(autoUpdate);
                 Module1.delete(autoUpdate, 1604u);
             }
             m_AutoUpdate = null;
@@ -130,7 +130,7 @@ public partial class AppHelper : IDisposable
         if (Module1.m_AppWhiteboard != null)
         {
             AppWhiteboard* m_AppWhiteboard = Module1.m_AppWhiteboard;
-            Module1.ejp(Module1.m_AppWhiteboard);
+            Module1.DestroyEngine(Module1.m_AppWhiteboard);
             Module1.delete(m_AppWhiteboard, 1368u);
             Module1.m_AppWhiteboard = null;
         }
@@ -144,14 +144,14 @@ public partial class AppHelper : IDisposable
     public unsafe void doWhiteboardDetection()
     {
         m_AppView.getAppWBSelectionDlg();
-        Module1.ejw(Module1.m_AppWhiteboard);
+        Module1.StartEngine(Module1.m_AppWhiteboard);
     }
 
     public unsafe void stopWhiteboardDetection()
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.ejx(Module1.m_AppWhiteboard);
+            Module1.StopEngine(Module1.m_AppWhiteboard);
         }
     }
 
@@ -159,7 +159,7 @@ public partial class AppHelper : IDisposable
     {
         if (!m_alignmentDataRead)
         {
-            Module1.eju(Module1.m_AppWhiteboard);
+            Module1.UpdateMap(Module1.m_AppWhiteboard);
             m_alignmentDataRead = true;
         }
     }
@@ -212,7 +212,7 @@ public partial class AppHelper : IDisposable
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.eke(Module1.m_AppWhiteboard, enable);
+            Module1.EnableEngineFeature(Module1.m_AppWhiteboard, enable);
         }
     }
 
@@ -220,7 +220,7 @@ public partial class AppHelper : IDisposable
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.ekf(Module1.m_AppWhiteboard, enable);
+            Module1.EnableEngineOverlay(Module1.m_AppWhiteboard, enable);
         }
     }
 
@@ -233,7 +233,7 @@ public partial class AppHelper : IDisposable
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.ekh(Module1.m_AppWhiteboard);
+            Module1.TakeSnapshot(Module1.m_AppWhiteboard);
         }
     }
 

@@ -265,7 +265,7 @@ public class AppUIControls : IDisposable
 
     private String imagePath(String imageName)
     {
-        return AppGlobals.getAppPath()+"Resources\\" + imageName + ".PNG";
+        return AppGlobals.getAppPath()+"Resources/" + imageName + ".PNG";
     }
 
     protected virtual void Dispose(bool disposing)

@@ -293,7 +293,7 @@ internal partial class Module1
             if (threadAddress != 0u)
             {
                 thread = (AppThread*)threadAddress;
-                drd(thread);
+                DestroyThread(thread);
                 delete((void*)thread, 36u);
                 *(int*)((IntPtr)self + 1580) = 0;
             }
@@ -308,7 +308,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteAppThread(AppThread* self, uint flags)
     {
-        drd(self);
+        DestroyThread(self);
         if ((flags & 1u) != 0u)
         {
             delete((void*)self, 36u);
@@ -323,7 +323,7 @@ internal partial class Module1
         uint cloud = (uint)(*(int*)((IntPtr)self + 1588));
         if (cloud != 0u)
         {
-            eoe(cloud);
+            StopCloudRequest((AppCloud*)cloud);
         }
         checkThread = (uint)(*(int*)((IntPtr)self + 1584));
         if (checkThread != 0u)
@@ -341,7 +341,7 @@ internal partial class Module1
         if (threadAddress != 0u)
         {
             thread = (AppThread*)threadAddress;
-            drd(thread);
+            DestroyThread(thread);
             delete((void*)thread, 36u);
             *(int*)((IntPtr)self + 1584) = 0;
         }
@@ -349,7 +349,7 @@ internal partial class Module1
 
     internal static unsafe void ResetUpdateCheck(AppAutoUpdate* self)
     {
-        cvb(self);
+        CancelUpdateCheck(self);
         ReleaseCheckThread(self);
         *(sbyte*)((IntPtr)self + 1592) = 0;
     }
@@ -371,7 +371,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return cvd(self, _Ptr, _Off, length);
+        return drx(self, _Ptr, _Off, length);
     }
 
     internal static unsafe void DestroyGj(std.gj* self) {}
@@ -417,7 +417,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return cwb(self, _Ptr, length);
+        return elv(self, _Ptr, length);
     }
 
     internal static unsafe void DeallocateWide(std.ia* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
@@ -713,7 +713,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteCameraStateManager(CameraStateManager* self, uint flags)
     {
-        eli(self);
+        DestroyCameraStateManager(self);
         if ((flags & 1u) != 0u)
         {
             delete((void*)self, 268u);
@@ -781,7 +781,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return cwb(self, _Ptr, length);
+        return elv(self, _Ptr, length);
     }
 
     internal static unsafe void delete(void* memory, void* place) { }
@@ -806,7 +806,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteWhiteboard(AppWhiteboard* self, uint flags)
     {
-        ejp(self);
+        DestroyEngine(self);
         if ((flags & 1u) != 0u)
         {
             delete((void*)self, 1368u);

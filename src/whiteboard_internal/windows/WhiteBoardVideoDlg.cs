@@ -588,7 +588,7 @@ public partial class AppWBVideoDlg : AppForm
         Label label;
         FenlarioButton configButtonHandle,exitButtonHandle;
 
-		m_WizardImage = Image.FromFile(Module1.getAppPath() + "Resources\\no_camera_background" + ".PNG");
+		m_WizardImage = Image.FromFile(Module1.getAppPath() + "Resources/no_camera_background" + ".PNG");
 		m_BackgroundPictureCtrl = AppUIControls.get().AddPictureControl(this,0,32,m_WizardImage.Width + 1, m_WizardImage.Height, AnchorStyles.None, null,false);
 		m_BackgroundPictureCtrl.Visible = true;
 		m_BackgroundPictureCtrl.BackColor = AppUIControls.get().darkGrayColor;

@@ -28,7 +28,7 @@ internal class ControlEx : IDisposable
 
     string imagePath(string imageName)
     {
-        return (Module1.getAppPath() + "Resources\\" + imageName) + ".PNG";
+        return (Module1.getAppPath() + "Resources/" + imageName) + ".PNG";
     }
 
     void setImage()

@@ -240,7 +240,7 @@ internal partial class Module1
 	}
 
 	[STAThread]
-	internal static int main(string[] args)
+	internal static int Main(string[] args)
 	{
 		ApplicationMain application = new ApplicationMain(args);
 		return application.Run();

@@ -472,10 +472,10 @@ internal partial class Module1 {
         return allocator;
     }
     internal static unsafe void DeallocatePoints(std.hd* allocator, point* _Ptr, uint _Count) {
-        ctt((void*)_Ptr, _Count, 16u);
+        Deallocate((void*)_Ptr, _Count, 16u);
     }
     internal static unsafe point* AllocatePoints(std.hd* allocator, uint _Count) {
-        return (point*)cts(_Count, 16u, true);
+        return (point*)Allocate(_Count, 16u, true);
     }
     internal static unsafe std.hv* GetPointVectorData(std.hu* pair) {
         return (std.hv*)pair;
@@ -487,10 +487,10 @@ internal partial class Module1 {
         return 268435455u;
     }
     internal static unsafe point* AllocatePoints(std.iq* allocator, uint _Count) {
-        return (point*)cts(_Count, 16u, true);
+        return (point*)Allocate(_Count, 16u, true);
     }
     internal static unsafe void DeallocatePoints(std.iq* allocator, point* _Ptr, uint _Count) {
-        ctt((void*)_Ptr, _Count, 16u);
+        Deallocate((void*)_Ptr, _Count, 16u);
     }
     internal static unsafe uint MaxPointCount(std.iq* _Al) {
         return 268435455u;
@@ -768,7 +768,7 @@ internal partial class Module1 {
     }
     internal static unsafe void ResetVideoDevice(BaseVideoDevice* device) {
         *(int*)((nint)device + 8) = 0;
-        esf((VideoQueue*)((nint)device + 96));
-        esf((VideoQueue*)((nint)device + 140));
+        ClearQueue((VideoQueue*)((nint)device + 96));
+        ClearQueue((VideoQueue*)((nint)device + 140));
     }
 }

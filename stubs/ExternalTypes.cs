@@ -1,0 +1,120 @@
+// Stand-in for the outside headers of the native layer: the MSVC standard library types
+// (x86 layout), OpenCV, GDI+, Win32, jansson and the MSVC C++/CLI startup types, as
+// sized value types reached through pointers.
+global using AppGlobals = Module1;
+global using f = CrtImplementationDetails;
+using System;
+using System.Runtime.InteropServices;
+
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct bk { }     // std::string
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ez { }     // std::wstring
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct bl { }     // std::vector<point>
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct bx { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct bz { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cc { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cd { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct exception_ptr { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gj { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gk { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gn { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct go { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gr { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gs { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct hu { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct hv { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rp { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rs { }
+    internal struct ca { }
+    internal struct dg { }
+    internal struct hd { }
+    internal struct hf { }
+    internal struct ia { }
+    internal struct ie { }
+    internal struct ig { }
+    internal struct iq { }
+    internal struct ri { }
+    internal struct rr { }
+    internal struct rv { }
+    internal struct _Any_tag { }
+    internal struct _Nil { }
+    internal struct _One_then_variadic_args_t { }
+    internal struct _Zero_then_variadic_args_t { }
+    internal struct _Trivially_copyable_ptr_iterator_tag { }
+    internal struct forward_iterator_tag { }
+    internal struct input_iterator_tag { }
+    internal struct random_access_iterator_tag { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Container_base0 { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Container_base12 { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Iterator_base0 { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct _Iterator_base12 { }
+    internal struct ec { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct sentry { } }
+}
+
+namespace cv
+{
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct dq { }      // Point2f
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct KeyPoint { }
+    [StructLayout(LayoutKind.Sequential, Size = 56)] internal struct Mat { }
+}
+
+namespace Gdiplus
+{
+    internal enum Status { Ok = 0, GenericError = 1, InvalidParameter = 2 }
+    internal enum Unit { UnitWorld = 0 }
+    internal enum DashStyle { DashStyleSolid = 0, DashStyleDash = 1 }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Graphics { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Pen { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct Brush { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct Image { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct Bitmap { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct BitmapData { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct GraphicsPath { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct StringFormat { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct Color { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Point { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct PointF { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Size { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct SizeF { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct Rect { }
+    internal struct GpGraphics { }
+    internal struct GpPen { }
+    internal struct GpBrush { }
+    internal struct GpImage { }
+    internal struct GpBitmap { }
+    internal struct GpPath { }
+    internal struct GpStringFormat { }
+}
+
+namespace i
+{
+    internal static class __l2 { internal struct vd { } }
+    internal static class __l10 { internal struct ve { } }
+}
+
+namespace CrtImplementationDetails
+{
+    internal enum Progress { NotStarted, Started, Finished }
+    internal class ModuleLoadException : Exception
+    {
+        public ModuleLoadException(string message) : base(message) { }
+        public ModuleLoadException(string message, Exception innerException) : base(message, innerException) { }
+    }
+    internal class ModuleLoadExceptionHandlerException : ModuleLoadException
+    {
+        public Exception NestedException { get; }
+        public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException) { NestedException = nestedException; }
+    }
+}
+
+internal enum __scrt_native_startup_state { uninitialized, initializing, initialized }
+public struct HWND__ { }
+public struct HDC__ { }
+internal struct HKEY__ { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct _LARGE_INTEGER { }
+[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _RTL_CRITICAL_SECTION { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct _SECURITY_ATTRIBUTES { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _GUID { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct json_t { }
+[StructLayout(LayoutKind.Sequential, Size = 360)] internal struct pcWebCam { }

@@ -1,0 +1,156 @@
+// Stand-in for the MSVC standard library calls of the native layer, in its x86 layout:
+// std::string / std::wstring keep a 16-byte buffer at +0 (a pointer there once the capacity
+// at +20 reaches 16 bytes), the size at +16; std::vector keeps first/last/end pointers.
+using System;
+
+internal partial class Module1
+{
+    unsafe static uint StringCapacity(void* str) => *(uint*)((byte*)str + 20);
+
+    unsafe static byte* StringData(void* str, uint unit)
+    {
+        return StringCapacity(str) * unit >= 16u ? (byte*)(nint)(*(uint*)str) : (byte*)str;
+    }
+
+    unsafe static void ReserveString(void* str, uint count, uint unit)
+    {
+        uint capacity = StringCapacity(str);
+        if (capacity < 16u / unit - 1u)
+        {
+            capacity = 16u / unit - 1u;
+            *(uint*)((byte*)str + 20) = capacity;
+        }
+        if (count <= capacity)
+        {
+            return;
+        }
+        uint size = *(uint*)((byte*)str + 16);
+        byte* old = StringData(str, unit);
+        uint grown = Math.Max(count, capacity + capacity / 2u) | (16u / unit - 1u);
+        byte* buffer = (byte*)Allocate(grown + 1u, unit, true);
+        memmove(buffer, old, (size + 1u) * unit);
+        if (old != (byte*)str)
+        {
+            Deallocate(old, capacity + 1u, unit);
+        }
+        *(uint*)str = (uint)(nint)buffer;
+        *(uint*)((byte*)str + 20) = grown;
+    }
+
+    unsafe static void* AssignChars(void* str, void* chars, uint count, uint unit)
+    {
+        byte[] copy = new byte[count * unit];
+        fixed (byte* source = copy)
+        {
+            memmove(source, chars, count * unit);
+            ReserveString(str, count, unit);
+            byte* data = StringData(str, unit);
+            memmove(data, source, count * unit);
+            libc_memset((IntPtr)(data + count * unit), 0, (UIntPtr)unit);
+        }
+        *(uint*)((byte*)str + 16) = count;
+        return str;
+    }
+
+    // _Tidy
+    internal unsafe static void cvz(std.bk* str, bool built, uint newSize)
+    {
+        uint capacity = StringCapacity(str);
+        if (built && capacity >= 16u)
+        {
+            Deallocate((void*)(nint)(*(uint*)str), capacity + 1u, 1u);
+        }
+        *(uint*)((byte*)str + 20) = 15u;
+        *(uint*)((byte*)str + 16) = newSize;
+        ((byte*)str)[newSize] = 0;
+    }
+
+    // assign(ptr, count)
+    internal unsafe static std.bk* elv(std.bk* str, sbyte* ptr, uint count) => (std.bk*)AssignChars(str, ptr, count, 1u);
+
+    // assign(right, offset, count)
+    internal unsafe static std.bk* elv(std.bk* str, std.bk* right, uint offset, uint count)
+    {
+        uint size = *(uint*)((byte*)right + 16);
+        if (offset > size)
+        {
+            euz();
+        }
+        return (std.bk*)AssignChars(str, StringData(right, 1u) + offset, Math.Min(count, size - offset), 1u);
+    }
+
+    internal unsafe static std.bk* dse(std.bk* str, std.bk* right) => elv(str, right, 0u, uint.MaxValue);
+
+    internal unsafe static std.ez* cwv(std.ez* str, char* ptr, uint count) => (std.ez*)AssignChars(str, ptr, count, 2u);
+
+    // find(ptr, offset, count)
+    internal unsafe static uint drx(std.bk* str, sbyte* ptr, uint offset, uint count)
+    {
+        uint size = *(uint*)((byte*)str + 16);
+        byte* data = StringData(str, 1u);
+        for (uint at = offset; count <= size && at <= size - count; at++)
+        {
+            if (libc_memcmp((IntPtr)(data + at), (IntPtr)ptr, (UIntPtr)count) == 0)
+            {
+                return at;
+            }
+        }
+        return uint.MaxValue;
+    }
+
+    // reserve
+    internal unsafe static void ely(std.bk* str, uint count) => ReserveString(str, count, 1u);
+
+    // append a range of wide characters, narrowed
+    internal unsafe static void ene(std.bk* str, char* first, char* last, std.input_iterator_tag tag)
+    {
+        uint size = *(uint*)((byte*)str + 16);
+        uint count = (uint)(last - first);
+        ReserveString(str, size + count, 1u);
+        byte* data = StringData(str, 1u);
+        for (uint i = 0; i < count; i++)
+        {
+            data[size + i] = (byte)first[i];
+        }
+        data[size + count] = 0;
+        *(uint*)((byte*)str + 16) = size + count;
+    }
+
+    internal static void euz() => throw new InvalidOperationException("string too long");
+
+    // std::vector<point>: constructor, clear, destructor
+    internal unsafe static std.bl* evj(std.bl* vector)
+    {
+        ewa((std.hv*)vector);
+        return vector;
+    }
+
+    internal unsafe static void evd(std.bl* vector) => *(uint*)((byte*)vector + 4) = *(uint*)vector;
+
+    internal unsafe static void evh(std.bl* vector)
+    {
+        uint first = *(uint*)vector;
+        if (first != 0u)
+        {
+            Deallocate((void*)(nint)first, (*(uint*)((byte*)vector + 8) - first) / 16u, 16u);
+        }
+        ewa((std.hv*)vector);
+    }
+
+    internal unsafe static void evk(std.rs* vector) => ewa((std.hv*)vector);
+
+    internal unsafe static void ewa(std.hv* vector) => libc_memset((IntPtr)vector, 0, (UIntPtr)12u);
+
+    internal unsafe static point* evo(point* value)
+    {
+        libc_memset((IntPtr)value, 0, (UIntPtr)16u);
+        return value;
+    }
+
+    // cv::Point2f copy
+    internal unsafe static cv.dq* eus(cv.dq* value, cv.dq* source)
+    {
+        *(long*)value = *(long*)source;
+        return value;
+    }
+}
