@@ -22,3 +22,12 @@ internal partial class Module1
     internal unsafe static int dan(AppDeviceManager* manager) => throw new NotImplementedException("camera");
     internal unsafe static int das(AppDeviceManager* manager) => throw new NotImplementedException("camera");
 }
+
+public unsafe partial class AppController
+{
+    // until the camera job: no device manager, so no frames
+    AppDeviceManager* CreateDeviceManager() => null;
+    void StartDeviceManager() { }
+    void StopDeviceManager() { }
+    public void HandlePowerStateChange(uint powerEvent, int data) => throw new NotImplementedException("camera: AppController.HandlePowerStateChange");
+}

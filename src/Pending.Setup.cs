@@ -16,4 +16,7 @@ public partial class AppWBSelectionDlg
     void InitVars() => throw new NotImplementedException("whiteboard setup: AppWBSelectionDlg.InitVars");
     void InitUI() => throw new NotImplementedException("whiteboard setup: AppWBSelectionDlg.InitUI");
     bool IsQuadInMultipleRegions() => throw new NotImplementedException("whiteboard setup: AppWBSelectionDlg.IsQuadInMultipleRegions");
+    // until the whiteboard setup job: the dialog ignores the camera
+    public void OnConnectionChanged(bool connected) { }
+    public unsafe void OnPreviewFrame(byte* frame, uint frameSize, uint frameWidth, uint frameHeight) { }
 }

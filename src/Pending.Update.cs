@@ -26,7 +26,8 @@ internal partial class Module1
 
 public partial class AppHelper
 {
-    void initAutoUpdate() => throw new NotImplementedException("auto-update: AppHelper.initAutoUpdate");
+    // until the auto-update job: no update check
+    void initAutoUpdate() { }
 }
 
 public partial class AppWBVideoDlg
