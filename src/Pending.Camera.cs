@@ -21,6 +21,8 @@ internal partial class Module1
     internal unsafe static void daa(AppDeviceManager* manager) => throw new NotImplementedException("camera");
     internal unsafe static int dan(AppDeviceManager* manager) => throw new NotImplementedException("camera");
     internal unsafe static int das(AppDeviceManager* manager) => throw new NotImplementedException("camera");
+    internal unsafe static bool GetDeviceProperty(AppDeviceManager* manager, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal) => throw new NotImplementedException("camera");
+    internal unsafe static void SetDeviceProperty(AppDeviceManager* manager, int propertyType, int value) => throw new NotImplementedException("camera");
 }
 
 public unsafe partial class AppController
