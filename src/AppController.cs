@@ -32,7 +32,7 @@ public unsafe partial class AppController : IDisposable
     }
 
     // called by the device manager's thread
-    public void OnConnectionChanged(bool connected)
+    public virtual void OnConnectionChanged(bool connected)
     {
         m_AppHelper?.changeConnectionStatus(connected);
         m_AppView?.OnConnectionChanged(connected);
@@ -40,7 +40,7 @@ public unsafe partial class AppController : IDisposable
 
     // called by the device manager's stream thread: the full YUY2 frame feeds the whiteboard
     // engine, the scaled RGB24 frame the setup dialog's preview
-    public void OnVideoFrame(byte* frame, uint frameSize, uint frameWidth, uint frameHeight, byte* scaledFrame, uint scaledFrameSize, uint scaledFrameWidth, uint scaledFrameHeight)
+    public virtual void OnVideoFrame(byte* frame, uint frameSize, uint frameWidth, uint frameHeight, byte* scaledFrame, uint scaledFrameSize, uint scaledFrameWidth, uint scaledFrameHeight)
     {
         if (Module1.m_AppWhiteboard != null)
         {
