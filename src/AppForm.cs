@@ -118,7 +118,7 @@ public partial class AppForm : System.Windows.Forms.Form
         m_LogoButton.MouseLeave += new EventHandler(this.onMouseLeave);
         m_LogoButton.BringToFront();
 
-        m_ApplicationNameLabel = AppUIControls.get().AddLabelControl(this, 36, 8, 200, 16, "CaldaLio", ContentAlignment.TopLeft, AppUIControls.get()._GN_Regular_Font_Default, AppUIControls.get().darkGrayColor, AppUIControls.get().pureWhiteColor, null, true, true, true);
+        m_ApplicationNameLabel = AppUIControls.get().AddLabelControl(this, 36, 8, 200, 20, "CaldaLio", ContentAlignment.TopLeft, AppUIControls.get()._GN_Regular_Font_Default, AppUIControls.get().darkGrayColor, AppUIControls.get().pureWhiteColor, null, true, true, true);
         m_ApplicationNameLabel.MouseDown += new MouseEventHandler(this.onMouseDown);
         m_ApplicationNameLabel.MouseUp += new MouseEventHandler(this.onMouseUp);
         m_ApplicationNameLabel.MouseMove += new MouseEventHandler(this.onMouseMove);

@@ -77,6 +77,13 @@ public class AppTray : System.Windows.Forms.ApplicationContext
 
     private void OnRestoreMainWindow(object sender, EventArgs e)
     {
+        Form currentWindow = m_AppView.GetCurrentWindow();
+        if (currentWindow != null)
+        {
+            currentWindow.Show();
+            currentWindow.WindowState = FormWindowState.Normal;
+            currentWindow.Activate();
+        }
     }
 
     protected override void Dispose(bool disposing)

@@ -308,17 +308,22 @@ internal partial class Module1
 
     internal static int SetProcessDPIAware() => 1;
 
-    // The single-instance mutex: a lock file of this name in the temp folder.
+    // The single-instance mutex: a lock file of this name in the temp folder, opened unshared
+    // (seen in this process) and locked (seen by other processes).
     internal unsafe static void* CreateMutexA(void* attributes, int initialOwner, sbyte* name)
     {
         string path = Path.Combine(Path.GetTempPath(), new string(name) + ".lock");
+        FileStream lockFile = null;
         try
         {
             s_lastError = 0u;
-            return (void*)AddHandle(new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None));
+            lockFile = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            lockFile.Lock(0, 1);
+            return (void*)AddHandle(lockFile);
         }
         catch (IOException)
         {
+            lockFile?.Dispose();
             s_lastError = 183u;
             return (void*)AddHandle(new object());
         }
