@@ -116,7 +116,10 @@ public partial class AppWBSelectionDlg : AppForm
         {
             m_ErrorTextBoxButton.Visible = false;
         }
-        ShowDialog();
+        if (ShowDialog() == DialogResult.OK)
+        {
+            m_pAppView.ShowWhiteboardView();
+        }
     }
 
     protected unsafe void onPictureCtrlMouseMove(object sender, MouseEventArgs args)
@@ -189,6 +192,7 @@ public partial class AppWBSelectionDlg : AppForm
             mGIFImage.Dispose();
             m_GIFImage = null;
         }
+        ReleasePreviewFrame();
     }
 
     private unsafe void getPicWndDims(int* w, int* h)
