@@ -15,9 +15,7 @@ public partial class AppWBSelectionDlg
 
     private bool m_connection;
     private volatile bool m_isFramePending;
-    private unsafe byte* m_frame;
-    private int m_frameWidth;
-    private int m_frameHeight;
+    private uint m_frameImage;
     private Bitmap m_previewBitmap;
 
     private unsafe void InitVars()
@@ -26,14 +24,11 @@ public partial class AppWBSelectionDlg
         m_wndCreated = false;
         m_isClosed = false;
         m_isDeviceInitialized = false;
-        m_isHidingControls = false;
-        m_firstTime = true;
         m_hDCMemBmp = null;
         m_hDCPictureBox = null;
-        m_NumBitmapBits = 24;
         m_ControlsUpdateTimerID = 0;
         m_connection = false;
-        m_frame = null;
+        m_frameImage = 0;
         m_WBContext = Module1.ConstructWhiteboardContext((WhiteboardContext*)Module1.@new(216u), AppModel.get().GetWhiteboardQuad());
     }
 
@@ -73,7 +68,7 @@ public partial class AppWBSelectionDlg
         m_WhiteboardSetupPictureCtrl = controls.AddPictureControl(this, 20, 350, m_GIFImage.Width, m_GIFImage.Height, AnchorStyles.None, null, false);
         m_WhiteboardSetupPictureCtrl.Image = m_GIFImage;
 
-        m_Heading_TextButton = controls.AddLabelControl(this, 280, 345, 700, 50, "Set up your whiteboard", ContentAlignment.MiddleLeft,
+        m_Heading_TextButton = controls.AddLabelControl(this, 280, 340, 700, 60, "Set up your whiteboard", ContentAlignment.MiddleLeft,
                 controls._GN_Light_Font_Heading, controls.darkGrayColor, controls.pureWhiteColor, null, false, true, true);
         m_HeadingContent_TextButton = controls.AddLabelControl(this, 280, 400, 700, 70,
                 "Click the four corners of your whiteboard in the camera picture above. Drag a corner to move it, then click Finish.",
@@ -163,10 +158,18 @@ public partial class AppWBSelectionDlg
             Module1.delete(frame);
             return;
         }
-        Module1.delete(m_frame);
-        m_frame = frame;
-        m_frameWidth = frameWidth;
-        m_frameHeight = frameHeight;
+        if (m_frameImage == 0)
+        {
+            m_frameImage = Module1.AddHandle(new Bitmap(frameWidth, frameHeight, PixelFormat.Format24bppRgb));
+        }
+        Bitmap bitmap = Module1.GetHandle<Bitmap>(m_frameImage);
+        BitmapData data = bitmap.LockBits(new Rectangle(0, 0, frameWidth, frameHeight), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+        for (int row = 0; row < frameHeight; row++)
+        {
+            Module1.memmove((byte*)data.Scan0 + row * data.Stride, frame + row * frameWidth * 3, (uint)frameWidth * 3u);
+        }
+        bitmap.UnlockBits(data);
+        Module1.delete(frame);
         if (!m_isDeviceInitialized)
         {
             m_isDeviceInitialized = true;
@@ -185,13 +188,11 @@ public partial class AppWBSelectionDlg
         }
         Gdiplus.Graphics graphics;
         Module1.SetNativeGraphics(&graphics, (Gdiplus.GpGraphics*)Module1.AddHandle(Graphics.FromImage(m_previewBitmap)));
-        if (m_frame != null)
+        if (m_frameImage != 0)
         {
             Gdiplus.Image image;
-            uint frameImage = Module1.AddHandle(new Bitmap(m_frameWidth, m_frameHeight, m_frameWidth * 3, PixelFormat.Format24bppRgb, (IntPtr)m_frame));
-            Module1.SetNativeImage(&image, (Gdiplus.GpImage*)frameImage);
+            Module1.SetNativeImage(&image, (Gdiplus.GpImage*)m_frameImage);
             Module1.DrawImage(&graphics, &image, 0, 0, size.Width, size.Height);
-            Module1.CloseHandle(frameImage);
         }
         else
         {
@@ -207,8 +208,8 @@ public partial class AppWBSelectionDlg
 
     private unsafe void ReleasePreviewFrame()
     {
-        Module1.delete(m_frame);
-        m_frame = null;
+        Module1.CloseHandle(m_frameImage);
+        m_frameImage = 0;
         m_previewBitmap?.Dispose();
         m_previewBitmap = null;
     }

@@ -107,6 +107,7 @@ public partial class AppWBSelectionDlg : AppForm
     public void ShowDlg()
     {
         m_isClosed = false;
+        DialogResult = DialogResult.None;
         if (IsQuadInMultipleRegions())
         {
             m_ErrorTextBoxButton.Text = "Select your whiteboard within one of the squares, to get the best quality. Move camera or whiteboard, if needed.";
