@@ -36,13 +36,11 @@ public partial class AppWBSelectionDlg
     {
         SuspendLayout();
         AutoSize = false;
-        ClientSize = new Size(1000, 560);
-        StartPosition = FormStartPosition.CenterScreen;
         AppUIControls controls = AppUIControls.get();
         m_BackgroundImage = Image.FromFile(Module1.getAppPath() + "Resources/no_camera_background.PNG");
         m_GIFImage = Image.FromFile(Module1.getAppPath() + "Resources/whiteboard_setup.PNG");
 
-        m_BackgroundPictureCtrl = controls.AddPictureControl(this, 0, 32, 1000, 528, AnchorStyles.None, null, false);
+        m_BackgroundPictureCtrl = controls.AddPictureControl(this, 0, 32, ClientSize.Width, ClientSize.Height - 32, AnchorStyles.None, null, false);
         m_BackgroundPictureCtrl.BackColor = controls.darkGrayColor;
 
         // the live preview, the corners are marked on it
@@ -65,17 +63,17 @@ public partial class AppWBSelectionDlg
         m_BackgroundNoCameraPictureCtrl.Image = m_BackgroundImage;
         m_BackgroundNoCameraPictureCtrl.BringToFront();
 
-        m_WhiteboardSetupPictureCtrl = controls.AddPictureControl(this, 20, 350, m_GIFImage.Width, m_GIFImage.Height, AnchorStyles.None, null, false);
+        m_WhiteboardSetupPictureCtrl = controls.AddPictureControl(this, 20, 365, m_GIFImage.Width, m_GIFImage.Height, AnchorStyles.None, null, false);
         m_WhiteboardSetupPictureCtrl.Image = m_GIFImage;
 
-        m_Heading_TextButton = controls.AddLabelControl(this, 280, 340, 700, 60, "Set up your whiteboard", ContentAlignment.MiddleLeft,
+        m_Heading_TextButton = controls.AddLabelControl(this, 280, 360, 700, 60, "Set up your whiteboard", ContentAlignment.MiddleLeft,
                 controls._GN_Light_Font_Heading, controls.darkGrayColor, controls.pureWhiteColor, null, false, true, true);
-        m_HeadingContent_TextButton = controls.AddLabelControl(this, 280, 400, 700, 70,
+        m_HeadingContent_TextButton = controls.AddLabelControl(this, 280, 425, 700, 70,
                 "Click the four corners of your whiteboard in the camera picture above. Drag a corner to move it, then click Finish.",
                 ContentAlignment.TopLeft, controls._GN_Regular_Font_Custom, controls.darkGrayColor, controls.lightGrayColor, null, false, true, true);
 
         m_WhiteboardFinishButton = new ControlEx();
-        m_WhiteboardFinishButton.CreatePushButton(this, controls._toolTip, 830, 495, 150, 40, "Finish", "Finish", "WHITEBOARD_FINISH_BUTTON", "WHITEBOARD_FINISH_BUTTON",
+        m_WhiteboardFinishButton.CreatePushButton(this, controls._toolTip, 830, 535, 150, 40, "Finish", "Finish", "WHITEBOARD_FINISH_BUTTON", "WHITEBOARD_FINISH_BUTTON",
                 "whiteboard_finish_button_hover", "whiteboard_finish_button_disabled", onWhiteboardFinishButtonClick, null, null);
         m_WhiteboardFinishButton.setEnabled(isRegionSelected());
 
