@@ -107,6 +107,7 @@ public partial class AppWBSelectionDlg : AppForm
     public void ShowDlg()
     {
         m_isClosed = false;
+        DialogResult = DialogResult.None;
         if (IsQuadInMultipleRegions())
         {
             m_ErrorTextBoxButton.Text = "Select your whiteboard within one of the squares, to get the best quality. Move camera or whiteboard, if needed.";
@@ -116,7 +117,10 @@ public partial class AppWBSelectionDlg : AppForm
         {
             m_ErrorTextBoxButton.Visible = false;
         }
-        ShowDialog();
+        if (ShowDialog() == DialogResult.OK)
+        {
+            m_pAppView.ShowWhiteboardView();
+        }
     }
 
     protected unsafe void onPictureCtrlMouseMove(object sender, MouseEventArgs args)
@@ -189,6 +193,7 @@ public partial class AppWBSelectionDlg : AppForm
             mGIFImage.Dispose();
             m_GIFImage = null;
         }
+        ReleasePreviewFrame();
     }
 
     private unsafe void getPicWndDims(int* w, int* h)
