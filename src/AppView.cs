@@ -27,7 +27,7 @@ public class AppView : IDisposable
         }
         else if (m_AppModel.GetWhiteboardQuad() == null)
         {
-            ShowWhiteboardSetup();
+            BeginShow(ShowWhiteboardSetup);
         }
         else
         {
@@ -82,9 +82,16 @@ public class AppView : IDisposable
         return m_WBSelectionDlg;
     }
 
+    // the setup dialog is modal; closing it without Finish ends the program, and an Exit
+    // during it ends the outer message loop once the dialog's own loop is over
     public void ShowWhiteboardSetup()
     {
-        getAppWBSelectionDlg().ShowDlg();
+        AppWBSelectionDlg selectionDlg = getAppWBSelectionDlg();
+        selectionDlg.ShowDlg();
+        if (selectionDlg.DialogResult != DialogResult.OK || m_isExiting)
+        {
+            Exit();
+        }
     }
 
     public void ShowWhiteboardView()

@@ -106,19 +106,12 @@ public class StartupTests
         bool sawWizard = false;
         using (ApplicationMain application = new ApplicationMain(null))
         {
-            try
+            RunDriven(application, () =>
             {
-                RunDriven(application, () =>
-                {
-                    sawWizard = OpenWizard() != null;
-                    TrayExit(application);
-                    return true;
-                });
-            }
-            catch (NotImplementedException)
-            {
-                // the whiteboard setup it goes on to is not written in this build
-            }
+                sawWizard = OpenWizard() != null;
+                TrayExit(application);
+                return true;
+            });
         }
         Assert.False(sawWizard);
         Assert.Empty(Application.OpenForms.OfType<AppOnboardingWizard>());
