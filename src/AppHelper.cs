@@ -205,7 +205,7 @@ public partial class AppHelper : IDisposable
         {
             m_appWBVideoDlg.OnAutoUpdateDownloadAvailable(1u, 0u);
         }
-        m_appWBVideoDlg.Show();
+        m_appWBVideoDlg.ShowDlg();
     }
 
     public unsafe void SetBrightnessEnhancement(bool enable)
