@@ -151,7 +151,7 @@ internal partial class Module1
     // a bitmap of B,G,R rows
     internal unsafe static Bitmap CreateBitmap(byte* data, int width, int height)
     {
-        Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+        Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format32bppRgb);
         BitmapData bits = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
         for (int row = 0; row < height; row++)
         {
@@ -199,7 +199,7 @@ internal partial class Module1
         pixel[2] = ToByte(luma + 1.402 * cr);
     }
 
-    // brightness enhancement: the board's background is the brightest value of each 40x40
+    // brightness enhancement: the board's background is the brightest luminance of each 40x40
     // block, interpolated between blocks; dividing by it evens the lighting and whitens the board
     static unsafe void FlattenBackground(byte* board)
     {
@@ -209,7 +209,7 @@ internal partial class Module1
         {
             byte* p = board + i * 3;
             int block = i / BoardWidth / Block * Columns + i % BoardWidth / Block;
-            background[block] = Math.Max(background[block], Math.Max(p[0], Math.Max(p[1], p[2])));
+            background[block] = Math.Max(background[block], p[0] + 2 * p[1] + p[2]);
         }
         for (int y = 0; y < BoardHeight; y++)
         {
@@ -220,7 +220,7 @@ internal partial class Module1
                 double bx = Math.Max(0.0, Math.Min(Columns - 1.001, (x + 0.5) / Block - 0.5));
                 int i = row + (int)bx;
                 double level = Lerp(Lerp(background[i], background[i + 1], bx - (int)bx), Lerp(background[i + Columns], background[i + Columns + 1], bx - (int)bx), by - (int)by);
-                double gain = 255.0 / Math.Max(level, 64.0);
+                double gain = 1020.0 / Math.Max(level, 256.0);
                 byte* p = board + (y * BoardWidth + x) * 3;
                 for (int c = 0; c < 3; c++)
                 {

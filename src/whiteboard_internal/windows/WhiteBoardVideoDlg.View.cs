@@ -138,7 +138,7 @@ public partial class AppWBVideoDlg
 			return;
 		}
 
-		int screenBottom = PointToClient(new Point(0, Screen.FromRectangle(this.Bounds).WorkingArea.Bottom)).Y;
+		int screenBottom = Screen.FromRectangle(this.Bounds).WorkingArea.Bottom - this.Top;
 		int visibleHeight = Math.Min(this.ClientSize.Height, screenBottom) - m_AppConfigurationDlg.Top;
 		int hiddenHeight = m_AppConfigurationDlg.Height - visibleHeight;
 		if (m_AppConfigurationDlg.Visible && hiddenHeight > 0 && visibleHeight > 0)
