@@ -8,7 +8,7 @@ internal unsafe delegate void FrameListener(void* frameData, uint dataLength, ui
 
 // The whiteboard engine. AppWhiteboard (1368): the deep-zoom map at +0 (ready flag int +0, the
 // board's corners TL, TR, BR, BL in full-frame pixels at +8), the engine CWDT at +1360.
-// CWDT (352): whiteboard +0, frame listener handle +4, running byte +8, brightness
+// CWDT (352): frame listener handle +4, running byte +8, brightness
 // enhancement byte +9, contrast enhancement byte +10, board kept byte +11, the board
 // (BoardWidth x BoardHeight, B,G,R) +12, snapshot folder +16 (260), last snapshot name +276 (64).
 internal partial class Module1
@@ -24,7 +24,6 @@ internal partial class Module1
     internal unsafe static AppWhiteboard* ejo(AppWhiteboard* whiteboard)
     {
         CWDT* engine = (CWDT*)@new(352u);
-        *(int*)engine = (int)whiteboard;
         *(int*)((nint)engine + 12) = (int)@new(BoardWidth * BoardHeight * 3);
         *(int*)((nint)whiteboard + 1360) = (int)engine;
         return whiteboard;
@@ -69,8 +68,10 @@ internal partial class Module1
     {
         lock (s_engineLock)
         {
-            byte* whiteboard = (byte*)(uint)(*(int*)engine);
-            if (*(byte*)((nint)engine + 8) == 0 || *(int*)whiteboard == 0 || frameSize < (uint)(frameWidth * frameHeight * 2))
+            // only the current, running engine: CloseWBDetectionLib frees a stopped one
+            byte* whiteboard = (byte*)m_AppWhiteboard;
+            if (whiteboard == null || *(uint*)(whiteboard + 1360) != engine || *(byte*)((nint)engine + 8) == 0 ||
+                *(int*)whiteboard == 0 || frameSize < (uint)(frameWidth * frameHeight * 2))
             {
                 return;
             }
@@ -148,7 +149,7 @@ internal partial class Module1
         return engine != 0u ? new string((sbyte*)((nint)engine + 276)) : "";
     }
 
-    // a bitmap of B,G,R rows
+    // a bitmap of B,G,R rows; 32-bit, as libgdiplus draws no 24-bit bitmap on the screen
     internal unsafe static Bitmap CreateBitmap(byte* data, int width, int height)
     {
         Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format32bppRgb);
@@ -186,8 +187,9 @@ internal partial class Module1
     // bilinear luminance and the pixel pair's chroma of a YUY2 frame, as B,G,R
     static unsafe void SampleFrame(byte* frame, int width, int height, double x, double y, byte* pixel)
     {
-        x = Math.Max(0.0, Math.Min(width - 1.001, x - 0.5));
-        y = Math.Max(0.0, Math.Min(height - 1.001, y - 0.5));
+        // kept inside the frame, also for the corners of a degenerate quadrilateral
+        x = x - 0.5 > 0.0 ? Math.Min(width - 1.001, x - 0.5) : 0.0;
+        y = y - 0.5 > 0.0 ? Math.Min(height - 1.001, y - 0.5) : 0.0;
         int ix = (int)x, iy = (int)y;
         byte* p = frame + ((long)iy * width + ix) * 2;
         byte* q = p + width * 2;
