@@ -204,7 +204,8 @@ internal partial class Module1
     }
 
     // gets the file at path (on the server, or a URL) into output, counting total and received
-    // bytes into progress; false when it failed or was cancelled
+    // bytes into progress; false when it failed, was cancelled or ended before the length
+    // the server announced
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe static bool CloudGet(AppCloud* cloud, string path, Stream output, int* progress)
     {
@@ -224,7 +225,7 @@ internal partial class Module1
                 output.Write(buffer, 0, count);
                 progress[1] += count;
             }
-            return *(byte*)(request + 12) == 0;
+            return *(byte*)(request + 12) == 0 && (progress[0] < 0 || progress[1] == progress[0]);
         }
         catch (Exception e) when (e is WebException || e is IOException || e is FormatException || e is NotSupportedException)
         {

@@ -93,10 +93,12 @@ public class UpdateTests
     readonly ConcurrentQueue<uint> m_notifications = new ConcurrentQueue<uint>();
     NotificationCallback m_callback;
 
-    static unsafe AppHelper StartHelper(UpdateServer server)
+    static unsafe AppHelper StartHelper(UpdateServer server) => StartHelper(server.Port);
+
+    static unsafe AppHelper StartHelper(int port)
     {
         TestSupport.UseFreshSettings();
-        AppModel.get().SetSetting("UpdateServer", "http://127.0.0.1:" + server.Port + "/");
+        AppModel.get().SetSetting("UpdateServer", "http://127.0.0.1:" + port + "/");
         return new AppHelper(new AppController(), null, null);
     }
 
@@ -187,6 +189,59 @@ public class UpdateTests
             Module1.gdAutoUpdate_startDownload(autoUpdate);
             Assert.True(TestSupport.PumpUntil(() => m_notifications.Contains(Abort), 30000));
             Assert.DoesNotContain(Complete, m_notifications);
+        }
+    }
+
+    // a server that announces the installer's length and closes the connection after part of it
+    static void ServeCutOffInstaller(TcpListener listener, string installer)
+    {
+        try
+        {
+            while (true)
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    StreamReader reader = new StreamReader(stream);
+                    string request = reader.ReadLine() ?? "";
+                    while (!string.IsNullOrEmpty(reader.ReadLine()))
+                    {
+                    }
+                    bool versionFile = request.Contains("version.json");
+                    byte[] body = versionFile ? System.Text.Encoding.ASCII.GetBytes("{\"version\": \"9.9.9.9\", \"installer\": \"" + installer + "\"}") : new byte[1000];
+                    byte[] head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + (versionFile ? body.Length : 100000) + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+            }
+        }
+        catch (Exception e) when (e is SocketException || e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
+        {
+        }
+    }
+
+    [Fact]
+    public unsafe void DownloadCutOffBeforeItsEndGivesAbortAndNoInstaller()
+    {
+        string installer = "CaldaLioSetup-" + Guid.NewGuid().ToString("N") + ".sh";
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        new Thread(() => ServeCutOffInstaller(listener, installer)) { IsBackground = true }.Start();
+        try
+        {
+            using (AppHelper helper = StartHelper(((IPEndPoint)listener.LocalEndpoint).Port))
+            {
+                AppAutoUpdate* autoUpdate = Observe(helper);
+                Module1.gdAutoUpdate_startDownload(autoUpdate);
+                Assert.True(TestSupport.PumpUntil(() => m_notifications.Contains(Complete) || m_notifications.Contains(Abort), 30000));
+                Assert.DoesNotContain(Complete, m_notifications);
+                Assert.Equal(1000u, Module1.gdAutoUpdate_getBytesReceived(autoUpdate));
+                Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), installer)));
+            }
+        }
+        finally
+        {
+            listener.Stop();
         }
     }
 }
