@@ -7,6 +7,7 @@ public unsafe partial class AppController : IDisposable
     AppView m_AppView;
     AppHelper m_AppHelper;
     AppDeviceManager* m_appDevManager;
+    volatile bool m_isCameraConnected;
 
     public void Init(AppView appView)
     {
@@ -31,9 +32,16 @@ public unsafe partial class AppController : IDisposable
         return m_appDevManager;
     }
 
+    // the last connection state that the device manager's thread reported
+    public bool IsCameraConnected()
+    {
+        return m_isCameraConnected;
+    }
+
     // called by the device manager's thread
     public virtual void OnConnectionChanged(bool connected)
     {
+        m_isCameraConnected = connected;
         m_AppHelper?.changeConnectionStatus(connected);
         m_AppView?.OnConnectionChanged(connected);
     }

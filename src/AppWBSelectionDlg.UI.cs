@@ -27,7 +27,7 @@ public partial class AppWBSelectionDlg
         m_hDCMemBmp = null;
         m_hDCPictureBox = null;
         m_ControlsUpdateTimerID = 0;
-        m_connection = false;
+        m_connection = m_AppController.IsCameraConnected();
         m_frameImage = 0;
         m_WBContext = Module1.ConstructWhiteboardContext((WhiteboardContext*)Module1.@new(216u), AppModel.get().GetWhiteboardQuad());
     }
@@ -168,7 +168,7 @@ public partial class AppWBSelectionDlg
         }
         bitmap.UnlockBits(data);
         Module1.delete(frame);
-        if (!m_isDeviceInitialized)
+        if (!m_isDeviceInitialized && m_connection)
         {
             m_isDeviceInitialized = true;
             RefreshVideoControlsInternal(true);

@@ -1,3 +1,7 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -8,10 +12,13 @@ public class SetupTests
 
     static T Field<T>(AppWBSelectionDlg dialog, string name) => (T)typeof(AppWBSelectionDlg).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
 
-    // shows the dialog and hands it one preview frame from the camera's thread
+    // shows the dialog, opened while the camera is connected, and hands it one preview frame
+    // from the camera's thread
     static unsafe AppWBSelectionDlg ShowWithFrame()
     {
-        AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, null);
+        AppController controller = new AppController();
+        controller.OnConnectionChanged(true);
+        AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, controller);
         dialog.Show();
         uint size = 1024u * 288u * 3u;
         byte* frame = (byte*)Module1.@new(size);
@@ -76,13 +83,13 @@ public class SetupTests
         TestSupport.UseFreshSettings();
         MethodInfo inMultipleRegions = typeof(AppWBSelectionDlg).GetMethod("IsQuadInMultipleRegions", BindingFlags.Instance | BindingFlags.NonPublic);
         AppModel.get().SetWhiteboardQuad(new double[] { 400, 20, 620, 20, 620, 260, 400, 260 });
-        using (AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, null))
+        using (AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, new AppController()))
         {
             Assert.True(dialog.isRegionSelected());
             Assert.True((bool)inMultipleRegions.Invoke(dialog, null));
         }
         AppModel.get().SetWhiteboardQuad(new double[] { 530, 20, 1000, 20, 1000, 260, 530, 260 });
-        using (AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, null))
+        using (AppWBSelectionDlg dialog = new AppWBSelectionDlg(null, new AppController()))
         {
             Assert.False((bool)inMultipleRegions.Invoke(dialog, null));
         }
@@ -98,6 +105,39 @@ public class SetupTests
             Assert.False(noCamera.Visible);
             System.Threading.Tasks.Task.Run(() => dialog.OnConnectionChanged(false)).Wait();
             Assert.True(TestSupport.PumpUntil(() => noCamera.Visible));
+        }
+    }
+
+    [Fact]
+    public void ASetupOpenedWithoutACameraShowsTheNoCameraPictureUntilOneIsPluggedIn()
+    {
+        TestSupport.UseFreshSettings();
+        string picture = Path.Combine(Path.GetTempPath(), "caldalio-setup-" + Guid.NewGuid().ToString("N") + ".png");
+        AppModel.get().SetSetting("CameraPicture", picture);
+        AppController controller = new AppController();
+        AppView view = new AppView(AppModel.get(), controller);
+        controller.Init(view);
+        try
+        {
+            AppWBSelectionDlg dialog = view.getAppWBSelectionDlg();
+            dialog.Show();
+            PictureBox noCamera = Field<PictureBox>(dialog, "m_BackgroundNoCameraPictureCtrl");
+            // the frame of the camera's state
+            Assert.True(TestSupport.PumpUntil(() => Field<uint>(dialog, "m_frameImage") != 0u));
+            Assert.True(noCamera.Visible);
+            Assert.False(Field<bool>(dialog, "m_isDeviceInitialized"));
+
+            using (Bitmap scene = new Bitmap(64, 18))
+            {
+                scene.Save(picture, ImageFormat.Png);
+            }
+            Assert.True(TestSupport.PumpUntil(() => !noCamera.Visible && Field<bool>(dialog, "m_isDeviceInitialized"), 10000));
+        }
+        finally
+        {
+            controller.Dispose();
+            view.Dispose();
+            File.Delete(picture);
         }
     }
 

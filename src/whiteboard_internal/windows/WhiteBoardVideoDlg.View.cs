@@ -77,8 +77,8 @@ public partial class AppWBVideoDlg
 	/***************************************************************************
 	 * @brief    ShowFrame
 	 *
-	 * @details  shows a board in the picture control; the first one hides the
-	 *           no-camera background
+	 * @details  shows a board in the picture control; the first one while the
+	 *           camera is connected hides the no-camera background
 	 *
 	 * @param    frame
 	 *
@@ -87,7 +87,7 @@ public partial class AppWBVideoDlg
 	 ***************************************************************************/
 	void ShowFrame(Bitmap frame)
 	{
-		if (!m_isFirstFrameReceived)
+		if (!m_isFirstFrameReceived && m_connectionStatus)
 		{
 			m_isFirstFrameReceived = true;
 			m_BackgroundNoCameraPictureCtrl.Visible = false;

@@ -520,7 +520,7 @@ public partial class AppWBVideoDlg : AppForm
 		m_NumBitmapBits = 8;
 		m_ControlsUpdateTimerID = 0;
 
-		m_connectionStatus = false;
+		m_connectionStatus = m_AppController.IsCameraConnected();
 		m_isHidingControls = false;
 
 		m_AppConfigurationDlg = null;
