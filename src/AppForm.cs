@@ -182,6 +182,21 @@ public partial class AppForm : System.Windows.Forms.Form
         this.Close();
     }
 
+    // WM_WHITEBOARD_ACTIVATE, posted by a second start: the window comes forward
+    protected override void WndProc(ref Message m)
+    {
+        if (m.Msg == /*WM_WHITEBOARD_ACTIVATE*/0x0400 + 1)
+        {
+            this.Show();
+            this.WindowState = FormWindowState.Normal;
+            this.Activate();
+        }
+        else
+        {
+            base.WndProc(ref m);
+        }
+    }
+
     protected override void Dispose(bool disposing)
     {
         if (disposing)

@@ -1,7 +1,9 @@
 // Stand-in for the Win32 calls of the native layer (user32, kernel32, advapi32, gdi32) over
 // .NET and Mono: handles are small ints of a table; timers and posted messages are delivered
-// to the window's own WndProc on its thread (only windows of this process can be reached);
-// the registry is Mono's; the single-instance mutex is a file lock.
+// to the window's own WndProc on its thread; a message posted to a window of another process
+// is appended to a file beside the single-instance lock, which the process holding the lock
+// watches and delivers to its window; the registry is Mono's; the single-instance mutex is a
+// file lock.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -88,7 +90,55 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static int PostMessageA(HWND__* hWnd, uint msg, int wParam, int lParam) => DeliverMessage(hWnd, msg, wParam, lParam, false) ? 1 : 0;
+    internal unsafe static int PostMessageA(HWND__* hWnd, uint msg, int wParam, int lParam)
+    {
+        if (DeliverMessage(hWnd, msg, wParam, lParam, false))
+        {
+            return 1;
+        }
+        if (s_messageFile == null || s_messageWatch != null)
+        {
+            return 0;
+        }
+        File.AppendAllText(s_messageFile, (uint)(nint)hWnd + " " + msg + " " + wParam + " " + lParam + "\n");
+        return 1;
+    }
+
+    // messages posted by other processes: lines "hWnd msg wParam lParam" in the file beside
+    // the lock; the process that holds the lock reads the lines as they arrive
+    static string s_messageFile;
+    static System.Threading.Timer s_messageWatch;
+
+    unsafe static void WatchPostedMessages(string path)
+    {
+        File.WriteAllText(path, "");
+        long read = 0;
+        s_messageWatch?.Dispose();
+        s_messageWatch = new System.Threading.Timer(state =>
+        {
+            lock (path)
+            {
+                try
+                {
+                    using (FileStream file = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        file.Position = read;
+                        string text = new StreamReader(file).ReadToEnd();
+                        text = text.Substring(0, text.LastIndexOf('\n') + 1);
+                        read += text.Length;
+                        foreach (string line in text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            string[] fields = line.Split(' ');
+                            DeliverMessage((HWND__*)uint.Parse(fields[0]), uint.Parse(fields[1]), int.Parse(fields[2]), int.Parse(fields[3]), false);
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }, null, 200, 200);
+    }
 
     static readonly Dictionary<(nint, uint), System.Threading.Timer> s_timers = new Dictionary<(nint, uint), System.Threading.Timer>();
 
@@ -313,12 +363,14 @@ internal partial class Module1
     internal unsafe static void* CreateMutexA(void* attributes, int initialOwner, sbyte* name)
     {
         string path = Path.Combine(Path.GetTempPath(), new string(name) + ".lock");
+        s_messageFile = Path.Combine(Path.GetTempPath(), new string(name) + ".messages");
         FileStream lockFile = null;
         try
         {
             s_lastError = 0u;
             lockFile = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
             lockFile.Lock(0, 1);
+            WatchPostedMessages(s_messageFile);
             return (void*)AddHandle(lockFile);
         }
         catch (IOException)

@@ -164,29 +164,19 @@ public class StartupTests
         Assert.True(AppModel.get().IsOnboardingComplete());
     }
 
-    class ActivateReceiver : Form
-    {
-        public bool ActivateReceived;
-
-        protected override void WndProc(ref Message m)
-        {
-            ActivateReceived |= m.Msg == 0x0400 + 1;
-            base.WndProc(ref m);
-        }
-    }
-
     [Fact]
-    public void SecondStartWhileTheLockIsHeldReturnsWithoutAWindow()
+    public void SecondStartWhileTheLockIsHeldBringsTheMinimizedWindowBackWithoutAWindowOfItsOwn()
     {
         uint mutex = TakeLock();
-        using (ActivateReceiver runningWindow = new ActivateReceiver())
+        // minimized out of sight (without a window manager a shown window can't be minimized)
+        using (AppForm runningWindow = new AppForm { WindowState = FormWindowState.Minimized })
         {
             AppModel.get().SetAppActiveHWND((uint)runningWindow.Handle.ToInt32());
             int exitCode = new ApplicationMain(null).Run();
 
             Assert.Equal(0, exitCode);
             Assert.Empty(Application.OpenForms);
-            Assert.True(TestSupport.PumpUntil(() => runningWindow.ActivateReceived));
+            Assert.True(TestSupport.PumpUntil(() => runningWindow.Visible && runningWindow.WindowState == FormWindowState.Normal));
         }
         Module1.CloseHandle(mutex);
     }
