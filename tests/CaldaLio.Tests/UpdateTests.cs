@@ -166,6 +166,8 @@ public class UpdateTests
         using (UpdateServer server = new UpdateServer("9.9.9.9", 1L << 28))
         using (AppHelper helper = StartHelper(server))
         {
+            // the download is offered once the check is over
+            Assert.True(TestSupport.PumpUntil(() => UpdateAvailable(helper), 20000));
             AppAutoUpdate* autoUpdate = Observe(helper);
             Module1.gdAutoUpdate_startDownload(autoUpdate);
             Assert.True(SpinWait.SpinUntil(() => Module1.gdAutoUpdate_getBytesReceived(autoUpdate) > 0u, 30000));
