@@ -29,6 +29,9 @@ public class AppTray : System.Windows.Forms.ApplicationContext
     void Cleanup()
     {
         notifyIcon.Visible = false;
+        notifyIcon.Icon?.Dispose();
+        notifyIcon.ContextMenu?.Dispose();
+        notifyIcon.Dispose();
     }
 
     public void Init()

@@ -115,6 +115,7 @@ public class AppUIControls : IDisposable
         textBox.BackColor = backColor;
         textBox.ForeColor = foreColor;
         textBox.Font = controlFont;
+        textBox.TextChanged += evtHandler;
 
         parent.Controls.Add(textBox);
 

@@ -108,7 +108,7 @@ public partial class AppWBSelectionDlg
                 break;
             case WM_SYSCOMMAND:
                 // the window cannot be maximized
-                if (m.WParam.ToInt32() != SC_MAXIMIZE)
+                if ((m.WParam.ToInt32() & 0xFFF0) != SC_MAXIMIZE)
                 {
                     base.WndProc(ref m);
                 }

@@ -13,11 +13,12 @@ partial class ApplicationMain
 
     public unsafe int Run()
     {
+        // the model first: the lock's last error is read right after it is taken
+        m_AppModel = AppModel.get();
         fixed (byte* mutexName = Encoding.ASCII.GetBytes(SingleInstanceMutexName + "\0"))
         {
             m_hSingleInstanceMutex = AppGlobals.CreateMutexA(null, 0, (sbyte*)mutexName);
         }
-        m_AppModel = AppModel.get();
 
         if (AppGlobals.GetLastError() == /*ERROR_ALREADY_EXISTS*/183u)
         {

@@ -99,10 +99,12 @@ internal partial class Module1
         }
     }
 
+    // into a field of 260 chars: a longer text is cut to 259
     unsafe static void SetChars(nint dest, string text)
     {
         byte[] chars = Encoding.Default.GetBytes(text + "\0");
-        Marshal.Copy(chars, 0, (IntPtr)dest, chars.Length);
+        Marshal.Copy(chars, 0, (IntPtr)dest, Math.Min(chars.Length, 260));
+        *(byte*)(dest + 259) = 0;
     }
 
     unsafe static void NotifyAutoUpdate(nint self, Lib.AppAutoUpdate_Notification notification)

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 
 // AppDeviceManager (120): device thread +0, stream thread +4, CameraStateManager +8, controller
@@ -11,12 +12,14 @@ internal partial class Module1
     internal unsafe static AppDeviceManager* ConstructDeviceManager(AppDeviceManager* manager, uint controller)
     {
         nint self = (nint)manager;
+        libc_memset((IntPtr)manager, 0, (UIntPtr)120u);
         *(int*)manager = (int)InitThread((AppThread*)@new(36u));
         *(int*)(self + 4) = (int)InitThread((AppThread*)@new(36u));
         *(int*)(self + 8) = (int)ConstructCameraStateManager((CameraStateManager*)@new(268u));
         *(int*)(self + 12) = (int)controller;
         InitializeCriticalSection((_RTL_CRITICAL_SECTION*)(self + 96));
         USBVideoDevice* device = (USBVideoDevice*)@new(608u);
+        libc_memset((IntPtr)device, 0, (UIntPtr)608u);
         InitQueue((VideoQueue*)((nint)device + 96), 2u);
         InitQueue((VideoQueue*)((nint)device + 140), 2u);
         ResetCameraState(device);
@@ -292,7 +295,9 @@ internal partial class Module1
 
     unsafe static void InitQueue(VideoQueue* queue, uint capacity)
     {
+        libc_memset((IntPtr)queue, 0, (UIntPtr)44u);
         *(int*)queue = (int)@new(capacity * 40u);
+        libc_memset((IntPtr)(*(int*)queue), 0, (UIntPtr)(capacity * 40u));
         *(uint*)((nint)queue + 40) = capacity;
         InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)queue + 12));
         *(uint*)((nint)queue + 36) = CreateEventA(null, 0, 0, null);
@@ -370,6 +375,7 @@ internal partial class Module1
             frame[i] = 0x80108010u;
         }
         *(int*)((nint)manager + 24) = (int)@new(1024u * 864u);
+        libc_memset((IntPtr)(*(int*)((nint)manager + 24)), 0, (UIntPtr)(1024u * 864u));
         *(int*)((nint)manager + 32) = (int)frame;
         *(int*)((nint)manager + 36) = 3840;
         *(int*)((nint)manager + 40) = 1080;

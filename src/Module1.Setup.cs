@@ -26,7 +26,9 @@ internal partial class Module1
     internal unsafe static WhiteboardContext* ConstructWhiteboardContext(WhiteboardContext* context, double[] quad)
     {
         byte* self = (byte*)context;
+        *(int*)(self + 64) = 0;
         *(int*)(self + 68) = -1;
+        *(self + 212) = 0;
         Gdiplus.Color color;
         InitPen((Gdiplus.Pen*)(self + 72), InitColor(&color, 255, 0x29, 0xBD, 0x29), 2f);
         InitPen((Gdiplus.Pen*)(self + 80), InitColor(&color, 255, 0xA6, 0xA9, 0xAC), 1f);

@@ -738,9 +738,10 @@ internal partial class Module1
                 {
                     return true;
                 }
-                remaining = lastTick - GetTickCount() + remaining;
-                lastTick = GetTickCount();
-            } while (WaitForSingleObject(*(int*)((IntPtr)self + 112), remaining) == 0u);
+                uint elapsed = GetTickCount() - lastTick;
+                remaining = elapsed < remaining ? remaining - elapsed : 0u;
+                lastTick += elapsed;
+            } while (remaining != 0u && WaitForSingleObject(*(int*)((IntPtr)self + 112), remaining) == 0u);
         }
         return false;
     }

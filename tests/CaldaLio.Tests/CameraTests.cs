@@ -105,6 +105,34 @@ public class CameraTests : IDisposable
         Assert.True(FrameArrives(luma => luma >= before + 60));
     }
 
+    // the lock's event set again and again while the lock stays owned: the wait still ends
+    [Fact]
+    public unsafe void TryLockGivesUpAfterItsTimeoutWhileTheOwnerKeepsSettingTheEvent()
+    {
+        nint manager = (nint)Module1.@new(120u);
+        _RTL_CRITICAL_SECTION* section = (_RTL_CRITICAL_SECTION*)(manager + 96);
+        Module1.InitializeCriticalSection(section);
+        ManualResetEvent owned = new ManualResetEvent(false);
+        Thread owner = new Thread(() =>
+        {
+            Module1.EnterCriticalSection((_RTL_CRITICAL_SECTION*)(manager + 96));
+            owned.Set();
+            for (System.Diagnostics.Stopwatch held = System.Diagnostics.Stopwatch.StartNew(); held.ElapsedMilliseconds < 500;)
+            {
+                Module1.SetEvent(*(uint*)(manager + 112));
+            }
+            Module1.LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(manager + 96));
+        });
+        owner.Start();
+        owned.WaitOne();
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        Assert.False(Module1.TryLockDeviceManager((AppDeviceManager*)manager, 100u));
+        Assert.InRange(watch.ElapsedMilliseconds, 90L, 400L);
+        owner.Join();
+        Module1.DeleteCriticalSection(section);
+        Module1.delete((void*)manager);
+    }
+
     [Fact]
     public void SuspendStopsTheFramesAndResumeBringsThemBack()
     {

@@ -31,6 +31,18 @@ public class SetupTests
     static void Mouse(Control control, int msg, int x, int y) => TestSupport.SendMessage(control, msg, msg == WM_LBUTTONUP ? 0 : 1, (y << 16) | x);
 
     [Fact]
+    public void ButtonsMadeWithoutImageNamesShowTheirText()
+    {
+        using (Form form = new Form())
+        using (ToolTip toolTip = new ToolTip())
+        {
+            Assert.Equal("Push", new ControlEx().CreatePushButton(form, toolTip, 0, 0, 80, 30, "Push", "", "", "", "", "", null, null, null).Text);
+            Assert.Equal("Fenlario", new ControlEx().CreateFenlarioPushButton(form, toolTip, 0, 40, 80, 30, "Fenlario", "", "", "", "", "", null, null, null).Text);
+            Assert.Equal("Toggle", new ControlEx().CreateToggleButton(form, toolTip, 0, 80, 80, 30, "Toggle", "", "", "", null).Text);
+        }
+    }
+
+    [Fact]
     public unsafe void FourClicksSelectTheRegionADragMovesACornerAndFinishKeepsThem()
     {
         TestSupport.UseFreshSettings();

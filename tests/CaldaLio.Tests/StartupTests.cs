@@ -91,6 +91,7 @@ public class StartupTests
             Assert.Equal(0, exitCode);
             Assert.NotNull(wizard);
             Assert.True(wizard.IsDisposed);
+            wizard.Dispose(); // an explicit Dispose after the close
             Assert.Empty(Application.OpenForms);
             Assert.Null(Field<AppTray>(application, "m_AppTray"));
             Assert.Null(Field<AppView>(application, "m_AppView"));

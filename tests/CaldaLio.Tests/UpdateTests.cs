@@ -133,6 +133,19 @@ public class UpdateTests
     }
 
     [Fact]
+    public void AnInstallerNameLongerThanItsFieldStillRaisesThePrompt()
+    {
+        using (UpdateServer server = new UpdateServer("9.9.9.9", 100))
+        {
+            File.WriteAllText(Path.Combine(server.Folder, "version.json"), "{\"version\": \"9.9.9.9\", \"installer\": \"" + new string('a', 790) + ".sh\"}");
+            using (AppHelper helper = StartHelper(server))
+            {
+                Assert.True(TestSupport.PumpUntil(() => UpdateAvailable(helper), 20000));
+            }
+        }
+    }
+
+    [Fact]
     public void SameVersionOnTheServerRaisesNoPrompt()
     {
         using (UpdateServer server = new UpdateServer(typeof(AppHelper).Assembly.GetName().Version.ToString(), 100))

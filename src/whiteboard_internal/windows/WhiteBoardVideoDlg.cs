@@ -339,7 +339,7 @@ public partial class AppWBVideoDlg : AppForm
 		case WM_SYSCOMMAND:
 			{
 				// the window cannot be maximized
-				if (m.WParam.ToInt32() != SC_MAXIMIZE)
+				if ((m.WParam.ToInt32() & 0xFFF0) != SC_MAXIMIZE)
 				{
 					base.WndProc(ref m);
 				}
@@ -1003,6 +1003,8 @@ public partial class AppWBVideoDlg : AppForm
 		{
 			if (m_AppUpdateProgressDlg != null)
 			{         
+				// a finished download: closing the dialog is not a cancel
+				m_AppUpdateProgressDlg.DialogResult = DialogResult.OK;
 				m_AppUpdateProgressDlg.Close();
 			}
 			LaunchInstaller();

@@ -156,7 +156,7 @@ public partial class AppOnboardingWizard : AppForm
     void Cleanup()
     {
         int wizardCount = 4;
-        for (int i = 0; i < wizardCount; ++i)
+        for (int i = 0; m_WizardControl != null && i < wizardCount; ++i)
         {
             if (m_WizardControl[i] != null)
             {

@@ -174,6 +174,7 @@ internal class ControlEx : IDisposable
             m_fenlarioPushButton.Enabled = enableButton;
         else if (m_controlType == ControlType.TOGGLE_BUTTON)
             m_toggleButton.Enabled = enableButton;
+        setImage();
     }
 
 
@@ -201,8 +202,8 @@ internal class ControlEx : IDisposable
 
     public FenlarioButton CreateFenlarioPushButton(Control parent, ToolTip toolTip, int x, int y, int width, int height, string controlText, string toolTipText, string upImage, string downImage, string hoverImage, string disabledImage, MouseEventCallback mouseClickCallback, MouseUpDownEventCallback mouseUpCallback, MouseUpDownEventCallback mouseDownCallback)
     {
-        m_upImage = Image.FromFile(imagePath(upImage));
-        m_downImage = Image.FromFile(imagePath(downImage));
+        m_upImage = upImage.Length > 0 ? Image.FromFile(imagePath(upImage)) : null;
+        m_downImage = downImage.Length > 0 ? Image.FromFile(imagePath(downImage)) : null;
         if (hoverImage.Length > 0)
         {
             m_hoverImage = Image.FromFile(imagePath(hoverImage));
@@ -276,8 +277,8 @@ internal class ControlEx : IDisposable
 
     public Button CreatePushButton(Control parent, ToolTip toolTip, int x, int y, int width, int height, string controlText, string toolTipText, string upImage, string downImage, string hoverImage, string disabledImage, MouseEventCallback mouseClickCallback, MouseUpDownEventCallback mouseUpCallback, MouseUpDownEventCallback mouseDownCallback)
     {
-        m_upImage = Image.FromFile(imagePath(upImage));
-        m_downImage = Image.FromFile(imagePath(downImage));
+        m_upImage = upImage.Length > 0 ? Image.FromFile(imagePath(upImage)) : null;
+        m_downImage = downImage.Length > 0 ? Image.FromFile(imagePath(downImage)) : null;
         if (hoverImage.Length > 0)
         {
             m_hoverImage = Image.FromFile(imagePath(hoverImage));
@@ -351,8 +352,8 @@ internal class ControlEx : IDisposable
 
     public Button CreateToggleButton(Control parent, ToolTip toolTip, int x, int y, int width, int height, string controlText, string toolTipText, string upImage, string downImage, MouseEventCallback mouseClickCallback)
     {
-        m_upImage = Image.FromFile(imagePath(upImage));
-        m_downImage = Image.FromFile(imagePath(downImage));
+        m_upImage = upImage.Length > 0 ? Image.FromFile(imagePath(upImage)) : null;
+        m_downImage = downImage.Length > 0 ? Image.FromFile(imagePath(downImage)) : null;
 
         m_state = ControlState.UP;
         m_controlType = ControlType.TOGGLE_BUTTON;
@@ -421,6 +422,7 @@ internal class ControlEx : IDisposable
 
     public void updateImage(string upImageName, string downImageName, string hoverImage, string disabledImage)
     {
+        Cleanup();
         m_upImage = Image.FromFile(imagePath(upImageName));
         m_downImage = Image.FromFile(imagePath(downImageName));
         if (hoverImage.Length > 0)
