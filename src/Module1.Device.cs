@@ -295,7 +295,6 @@ internal partial class Module1
 
     unsafe static void InitQueue(VideoQueue* queue, uint capacity)
     {
-        libc_memset((IntPtr)queue, 0, (UIntPtr)44u);
         *(int*)queue = (int)@new(capacity * 40u);
         libc_memset((IntPtr)(*(int*)queue), 0, (UIntPtr)(capacity * 40u));
         *(uint*)((nint)queue + 40) = capacity;
