@@ -66,7 +66,7 @@ public partial class AppHelper : IDisposable
         m_boardPrepared = false;
         m_openCLInitialized = false;
         std.bl* mouse_points = (std.bl*)Module1.@new(12u);
-        std.bl* result = ((mouse_points != null) ? Module1.evj(mouse_points) : null);
+        std.bl* result = ((mouse_points != null) ? Module1.ConstructPointVector(mouse_points) : null);
         m_mouse_points = result;
         initAutoUpdate();
     }
@@ -77,11 +77,11 @@ public partial class AppHelper : IDisposable
         std.bl* mouse_points = m_mouse_points;
         if (mouse_points != null)
         {
-            Module1.evd(mouse_points);
+            Module1.ClearPointVector(mouse_points);
             mouse_points = m_mouse_points;
             if (mouse_points != null)
             {
-                Module1.evh(mouse_points);
+                Module1.DestroyPointVector(mouse_points);
                 Module1.delete(mouse_points, 12u);
             }
             m_mouse_points = null;
@@ -106,7 +106,7 @@ public partial class AppHelper : IDisposable
         {
             if (ptr != null)
             {
-                result = Module1.ejo(ptr);
+                result = Module1.ConstructWhiteboard(ptr);
                 flag = true;
             }
             else

@@ -127,7 +127,7 @@ public partial class AppWBSelectionDlg : AppForm
     {
         if (m_isDeviceInitialized && m_WBContext != null)
         {
-            Module1.dtx(m_WBContext, this, m_pictureCtrl, args.X, args.Y);
+            Module1.DragCorner(m_WBContext, this, m_pictureCtrl, args.X, args.Y);
         }
     }
 
@@ -146,7 +146,7 @@ public partial class AppWBSelectionDlg : AppForm
     {
         if (m_isDeviceInitialized && m_WBContext != null)
         {
-            Module1.dty(m_WBContext, this, m_pictureCtrl, args.X, args.Y);
+            Module1.TakeCorner(m_WBContext, this, m_pictureCtrl, args.X, args.Y);
         }
     }
 
@@ -165,7 +165,7 @@ public partial class AppWBSelectionDlg : AppForm
         if (mWBContext != null)
         {
             WhiteboardContext* ptr = mWBContext;
-            Module1.dtv(ptr);
+            Module1.DestroyWhiteboardContext(ptr);
             Module1.delete(ptr, 216u);
             m_WBContext = null;
         }

@@ -39,9 +39,9 @@ internal partial class Module1
     }
 
     // stop: waits for the thread's end and releases its handle
-    internal unsafe static void drf(AppThread* thread)
+    internal unsafe static void StopThread(AppThread* thread)
     {
-        drk((uint)(nint)thread);
+        WaitForThread((uint)(nint)thread);
         uint handle = (uint)(*(int*)thread);
         if (handle != 0u && handle != uint.MaxValue)
         {
@@ -52,7 +52,7 @@ internal partial class Module1
     }
 
     // wait for the thread's end
-    internal unsafe static void drk(uint thread)
+    internal unsafe static void WaitForThread(uint thread)
     {
         Thread worker = GetHandle<Thread>((uint)(*(int*)(nint)thread));
         if (worker != null && worker != Thread.CurrentThread)

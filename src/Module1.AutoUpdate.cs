@@ -13,7 +13,7 @@ using OmniDeviceApp;
 // HTTPClientRequest: response handle +0, cancel byte +12.
 internal partial class Module1
 {
-    internal unsafe static void cun(AppAutoUpdate* autoUpdate)
+    internal unsafe static void ConstructAutoUpdateState(AppAutoUpdate* autoUpdate)
     {
         libc_memset((IntPtr)autoUpdate, 0, (UIntPtr)1604u);
     }
@@ -184,23 +184,23 @@ internal partial class Module1
         return elapsed == 0u ? 0u : (uint)(gdAutoUpdate_getBytesReceived(autoUpdate) * 1000uL / elapsed);
     }
 
-    internal unsafe static AppCloud* enz(AppCloud* cloud, sbyte* server)
+    internal unsafe static AppCloud* ConstructAppCloud(AppCloud* cloud, sbyte* server)
     {
         lstrcpyA((sbyte*)cloud, server);
         return cloud;
     }
 
-    internal unsafe static void eoa(AppCloud* cloud)
+    internal unsafe static void DestroyAppCloud(AppCloud* cloud)
     {
         StopCloudRequest(cloud);
     }
 
-    internal unsafe static void euo(int cloud, sbyte* server)
+    internal unsafe static void SetCloudServer(int cloud, sbyte* server)
     {
         lstrcpyA((sbyte*)cloud, server);
     }
 
-    internal unsafe static void eom(HTTPClientRequest* request)
+    internal unsafe static void DestroyHttpClientRequest(HTTPClientRequest* request)
     {
         CloseHandle((uint)*(int*)request);
     }

@@ -37,11 +37,11 @@ internal partial class Module1
     internal unsafe static void StopDeviceManager(AppDeviceManager* manager)
     {
         SetDeviceEnabled(manager, false);
-        drf((AppThread*)(*(int*)manager));
-        drf((AppThread*)(*(int*)((nint)manager + 4)));
+        StopThread((AppThread*)(*(int*)manager));
+        StopThread((AppThread*)(*(int*)((nint)manager + 4)));
     }
 
-    internal unsafe static void daa(AppDeviceManager* manager)
+    internal unsafe static void DestroyDeviceManager(AppDeviceManager* manager)
     {
         nint self = (nint)manager;
         StopDeviceManager(manager);
@@ -59,7 +59,7 @@ internal partial class Module1
 
     // device thread: opens the camera while it is plugged in, moves its frames into the
     // device's queues and reports each change of connection
-    internal unsafe static int dan(AppDeviceManager* manager)
+    internal unsafe static int RunDeviceThread(AppDeviceManager* manager)
     {
         USBVideoDevice* device = (USBVideoDevice*)(*(int*)((nint)manager + 88));
         AppController controller = DeviceController(manager);
@@ -98,7 +98,7 @@ internal partial class Module1
 
     // stream thread: hands the camera's frames, or the frame of the camera's state once a
     // second, to the controller; nothing while the stream is stopped
-    internal unsafe static int das(AppDeviceManager* manager)
+    internal unsafe static int RunStreamThread(AppDeviceManager* manager)
     {
         nint device = *(int*)((nint)manager + 88);
         AppController controller = DeviceController(manager);
@@ -239,7 +239,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void elm(uint device, uint width, uint height)
+    internal unsafe static void SetCaptureSize(uint device, uint width, uint height)
     {
         *(uint*)(device + 204u) = width;
         *(uint*)(device + 208u) = height;
@@ -335,7 +335,7 @@ internal partial class Module1
     }
 
     // pops the oldest frame, waiting up to timeout ms for one
-    internal unsafe static bool ese(VideoQueue* queue, VideoFrame* frame, uint timeout, bool wait)
+    internal unsafe static bool PopFrame(VideoQueue* queue, VideoFrame* frame, uint timeout, bool wait)
     {
         uint* head = (uint*)((nint)queue + 4), count = (uint*)((nint)queue + 8);
         uint start = GetTickCount();
@@ -360,13 +360,13 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void eva(uint buffer)
+    internal unsafe static void FreeFrameBuffer(uint buffer)
     {
         free((void*)buffer);
     }
 
     // the frame for the camera's states: black, at the capture resolution, with its preview
-    internal unsafe static void elj(CameraStateManager* manager)
+    internal unsafe static void InitCameraStateManager(CameraStateManager* manager)
     {
         uint* frame = (uint*)@new(3840u * 1080u * 2u);
         for (uint i = 0u; i < 3840u * 1080u / 2u; i++)
@@ -380,7 +380,7 @@ internal partial class Module1
         *(int*)((nint)manager + 40) = 1080;
     }
 
-    internal unsafe static void ext(uint owned)
+    internal unsafe static void FreeOwnedFrameBuffer(uint owned)
     {
         free((void*)owned);
     }

@@ -21,7 +21,7 @@ internal partial class Module1
     // the camera's stream thread processes frames while the window thread stops and frees the engine
     static readonly object s_engineLock = new object();
 
-    internal unsafe static AppWhiteboard* ejo(AppWhiteboard* whiteboard)
+    internal unsafe static AppWhiteboard* ConstructWhiteboard(AppWhiteboard* whiteboard)
     {
         CWDT* engine = (CWDT*)@new(352u);
         *(int*)((nint)engine + 12) = (int)@new(BoardWidth * BoardHeight * 3);
@@ -29,33 +29,33 @@ internal partial class Module1
         return whiteboard;
     }
 
-    internal unsafe static void exa(CWDT* engine)
+    internal unsafe static void DestroyWhiteboardEngine(CWDT* engine)
     {
         lock (s_engineLock)
         {
-            exc((uint)engine);
+            CloseWhiteboardEngine((uint)engine);
             delete((void*)(uint)(*(int*)((nint)engine + 12)), BoardWidth * BoardHeight * 3);
             *(int*)((nint)engine + 12) = 0;
         }
     }
 
     // stops the engine and lets go of its listener
-    internal unsafe static void exc(uint engine)
+    internal unsafe static void CloseWhiteboardEngine(uint engine)
     {
         lock (s_engineLock)
         {
-            exe(engine);
+            StopEngineRunning(engine);
             CloseHandle((uint)(*(int*)((nint)engine + 4)));
             *(int*)((nint)engine + 4) = 0;
         }
     }
 
-    internal unsafe static void exd(uint engine, bool start)
+    internal unsafe static void SetEngineRunning(uint engine, bool start)
     {
         *(bool*)((nint)engine + 8) = start;
     }
 
-    internal unsafe static void exe(uint engine)
+    internal unsafe static void StopEngineRunning(uint engine)
     {
         lock (s_engineLock)
         {
@@ -64,7 +64,7 @@ internal partial class Module1
     }
 
     // a YUY2 frame: the board cut out, straightened, enhanced, kept and handed to the listener
-    internal unsafe static void exg(uint engine, void* frameData, uint frameSize, int frameWidth, int frameHeight, long frameTimeStamp)
+    internal unsafe static void ProcessEngineFrame(uint engine, void* frameData, uint frameSize, int frameWidth, int frameHeight, long frameTimeStamp)
     {
         lock (s_engineLock)
         {
@@ -90,23 +90,23 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void exh(uint engine, bool enable)
+    internal unsafe static void SetEngineBrightnessEnhancement(uint engine, bool enable)
     {
         *(bool*)((nint)engine + 9) = enable;
     }
 
-    internal unsafe static void exi(uint engine, bool enable)
+    internal unsafe static void SetEngineContrastEnhancement(uint engine, bool enable)
     {
         *(bool*)((nint)engine + 10) = enable;
     }
 
-    internal unsafe static void exj(uint engine, sbyte* snapShotLocation)
+    internal unsafe static void SetEngineSnapshotLocation(uint engine, sbyte* snapShotLocation)
     {
         lstrcpyA((sbyte*)((nint)engine + 16), snapShotLocation);
     }
 
     // saves the kept board as a PNG named by the date and time in the snapshot folder
-    internal unsafe static void exk(uint engine)
+    internal unsafe static void SaveEngineSnapshot(uint engine)
     {
         lock (s_engineLock)
         {

@@ -1,6 +1,6 @@
 internal partial class Module1 {
     internal static unsafe std.rp* ConstructCompressedPair(std.rp* pair, std._One_then_variadic_args_t tag, std.ri* _Val1) {
-        evk((std.rs*)pair);
+        ConstructPoint2fVector((std.rs*)pair);
         return pair;
     }
     internal static unsafe std.rr* ForwardAllocator(std.rr* _Arg) {
@@ -28,7 +28,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         } finally {
@@ -41,7 +41,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         } finally {
@@ -67,7 +67,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         } finally {
@@ -83,7 +83,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         } finally {
@@ -96,7 +96,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         } finally {
@@ -115,7 +115,7 @@ internal partial class Module1 {
         return thread;
     }
     internal static unsafe void DestroyThread(AppThread* thread) {
-        drf(thread);
+        StopThread(thread);
     }
     internal static unsafe void ResetThread(AppThread* thread) {
         *(int*)((nint)thread + 24) = 0;
@@ -142,7 +142,7 @@ internal partial class Module1 {
     }
     internal static unsafe void StopThreadIfRunning(AppThread* thread) {
         if (*(byte*)((nint)thread + 4) != 0) {
-            drf(thread);
+            StopThread(thread);
         }
     }
     internal static unsafe void OnThreadStarted(AppThread* thread) {
@@ -234,7 +234,7 @@ internal partial class Module1 {
         } else {
             data = (sbyte*)_Right;
         }
-        return drx(text, data, _Off, length);
+        return StringFind(text, data, _Off, length);
     }
     internal static unsafe uint StringSize(std.bk* text) {
         return (uint)(*(int*)((nint)text + 16));
@@ -280,7 +280,7 @@ internal partial class Module1 {
         }
         *(int*)((nint)text + 16) = *(int*)((nint)_Right + 16);
         *(int*)((nint)text + 20) = *(int*)((nint)_Right + 20);
-        cvz(_Right, false, 0u);
+        StringTidy(_Right, false, 0u);
     }
     internal static unsafe sbyte* ForwardChars(sbyte* _Val) {
         return _Val;
@@ -429,7 +429,7 @@ internal partial class Module1 {
         return inside != 0;
     }
     internal static unsafe void* DeleteWhiteboardContext(WhiteboardContext* context, uint flags) {
-        dtv(context);
+        DestroyWhiteboardContext(context);
         if ((flags & 1u) != 0u) {
             delete((void*)context, 216u);
         }
@@ -514,7 +514,7 @@ internal partial class Module1 {
         return allocator;
     }
     internal static unsafe std.hu* InitPointPair(std.hu* pair, std._Zero_then_variadic_args_t tag) {
-        ewa((std.hv*)pair);
+        ZeroVectorPointers((std.hv*)pair);
         return pair;
     }
     internal static unsafe void DestroyPoints(point* _First, point* _Last, std.hd* _Al) {
@@ -535,7 +535,7 @@ internal partial class Module1 {
         return _Arg;
     }
     internal static unsafe std.hu* InitPointPair(std.hu* pair, std._One_then_variadic_args_t tag, std.hd* _Val1) {
-        ewa((std.hv*)pair);
+        ZeroVectorPointers((std.hv*)pair);
         return pair;
     }
     internal static unsafe std.iq* ForwardPointAllocator(std.iq* _Arg) {
@@ -557,7 +557,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                evo(_Ptr);
+                ZeroPoint(_Ptr);
             }
             constructed = true;
         } finally {
@@ -573,7 +573,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                evo(_Ptr);
+                ZeroPoint(_Ptr);
             }
             constructed = true;
         } finally {
@@ -592,7 +592,7 @@ internal partial class Module1 {
         bool constructed = false;
         try {
             if (_Ptr != null) {
-                evo(_Ptr);
+                ZeroPoint(_Ptr);
             }
             constructed = true;
         } finally {
@@ -605,7 +605,7 @@ internal partial class Module1 {
         return _Arg;
     }
     internal static unsafe sbyte* strstr(sbyte* _String, sbyte* _SubString) {
-        return fbp(_String, _SubString);
+        return libc_strstr(_String, _SubString);
     }
     internal static unsafe int CreateDirectory(sbyte* lpPathName, _SECURITY_ATTRIBUTES* lpSecurityAttributes) {
         return CreateDirectoryA(lpPathName, lpSecurityAttributes);
@@ -659,16 +659,16 @@ internal partial class Module1 {
         CWDT* engine;
         uint handle = (uint)(*(int*)((nint)whiteboard + 1360));
         if (handle != 0u) {
-            exc(handle);
+            CloseWhiteboardEngine(handle);
             engine = *(CWDT**)((nint)whiteboard + 1360);
             if (engine != null) {
-                exa(engine);
+                DestroyWhiteboardEngine(engine);
                 delete((void*)engine, 352u);
             }
         }
     }
     internal static unsafe void* DeleteEngine(CWDT* engine, uint flags) {
-        exa(engine);
+        DestroyWhiteboardEngine(engine);
         if ((flags & 1u) != 0u) {
             delete((void*)engine, 352u);
         }
@@ -676,10 +676,10 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsMapReady(AppWhiteboard* whiteboard) {
-        return ewl((MapDZ.mapDeepZoom*)whiteboard);
+        return IsDeepZoomMapReady((MapDZ.mapDeepZoom*)whiteboard);
     }
     internal static unsafe void UpdateMap(AppWhiteboard* whiteboard) {
-        exr((MapDZ.mapDeepZoom*)whiteboard);
+        UpdateDeepZoomMap((MapDZ.mapDeepZoom*)whiteboard);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool StartEngine(AppWhiteboard* whiteboard) {
@@ -687,7 +687,7 @@ internal partial class Module1 {
         if (engine == 0u) {
             return false;
         }
-        exd(engine, true);
+        SetEngineRunning(engine, true);
         return true;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -696,13 +696,13 @@ internal partial class Module1 {
         if (engine == 0u) {
             return false;
         }
-        exe(engine);
+        StopEngineRunning(engine);
         return true;
     }
     internal static unsafe void ProcessFrame(AppWhiteboard* whiteboard, void* pFrameData, uint frameSize, int frameWidth, int frameHeight, long frameTimeStamp) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
-            exg(engine, pFrameData, frameSize, frameWidth, frameHeight, frameTimeStamp);
+            ProcessEngineFrame(engine, pFrameData, frameSize, frameWidth, frameHeight, frameTimeStamp);
         }
     }
     internal static unsafe int IndexOfSmallest(AppWhiteboard* whiteboard, double* pts) {
@@ -730,25 +730,25 @@ internal partial class Module1 {
     internal static unsafe void EnableEngineFeature(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
-            exh(engine, enable);
+            SetEngineBrightnessEnhancement(engine, enable);
         }
     }
     internal static unsafe void EnableEngineOverlay(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
-            exi(engine, enable);
+            SetEngineContrastEnhancement(engine, enable);
         }
     }
     internal static unsafe void SetSnapshotLocation(AppWhiteboard* whiteboard, sbyte* snapShotLocation) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
-            exj(engine, snapShotLocation);
+            SetEngineSnapshotLocation(engine, snapShotLocation);
         }
     }
     internal static unsafe void TakeSnapshot(AppWhiteboard* whiteboard) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
-            exk(engine);
+            SaveEngineSnapshot(engine);
         }
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -763,7 +763,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseVideoFrame(VideoFrame* frame) {
         uint buffer = (uint)(*(int*)frame);
         if (buffer != 0u) {
-            eva(buffer);
+            FreeFrameBuffer(buffer);
         }
     }
     internal static unsafe void ResetVideoDevice(BaseVideoDevice* device) {

@@ -43,7 +43,7 @@ internal partial class Module1
         return context;
     }
 
-    internal unsafe static void dtv(WhiteboardContext* context)
+    internal unsafe static void DestroyWhiteboardContext(WhiteboardContext* context)
     {
         DestroyPen((Gdiplus.Pen*)((byte*)context + 72));
         DestroyPen((Gdiplus.Pen*)((byte*)context + 80));
@@ -60,7 +60,7 @@ internal partial class Module1
     }
 
     // mouse down: takes the corner whose handle is under the pointer, or places the next one
-    internal unsafe static void dty(WhiteboardContext* context, AppWBSelectionDlg dialog, PictureBox pictureBox, int x, int y)
+    internal unsafe static void TakeCorner(WhiteboardContext* context, AppWBSelectionDlg dialog, PictureBox pictureBox, int x, int y)
     {
         byte* self = (byte*)context;
         double* corners = (double*)context;
@@ -85,7 +85,7 @@ internal partial class Module1
     }
 
     // mouse move: drags the held corner
-    internal unsafe static void dtx(WhiteboardContext* context, AppWBSelectionDlg dialog, PictureBox pictureBox, int x, int y)
+    internal unsafe static void DragCorner(WhiteboardContext* context, AppWBSelectionDlg dialog, PictureBox pictureBox, int x, int y)
     {
         int held = *(int*)((byte*)context + 68);
         if (held >= 0)
@@ -135,12 +135,12 @@ internal partial class Module1
 
     // mapDeepZoom: ready int +0, the corners in full-frame pixels +8 (top-left, top-right,
     // bottom-right, bottom-left); the sensor id int follows the map in AppWhiteboard (+1232).
-    internal unsafe static bool ewl(MapDZ.mapDeepZoom* map)
+    internal unsafe static bool IsDeepZoomMapReady(MapDZ.mapDeepZoom* map)
     {
         return *(int*)map != 0;
     }
 
-    internal unsafe static void exr(MapDZ.mapDeepZoom* map)
+    internal unsafe static void UpdateDeepZoomMap(MapDZ.mapDeepZoom* map)
     {
         double[] quad = AppModel.get().GetWhiteboardQuad();
         *(int*)map = quad != null ? 1 : 0;

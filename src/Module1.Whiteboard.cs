@@ -141,7 +141,7 @@ internal partial class Module1
         }
         if (uint.MaxValue / _Sz < _Count)
         {
-            euz();
+            ThrowLengthError();
         }
         uint size = _Count * _Sz;
         if (_Try_aligned_allocation && 4096u <= size)
@@ -150,7 +150,7 @@ internal partial class Module1
             uint padded = size + 35u;
             if (padded <= size)
             {
-                euz();
+                ThrowLengthError();
             }
             raw = (uint)@new(padded);
             if (raw == 0u)
@@ -206,7 +206,7 @@ internal partial class Module1
 
     internal static unsafe AppAutoUpdate* ConstructAutoUpdate(AppAutoUpdate* self)
     {
-        cun(self);
+        ConstructAutoUpdateState(self);
         return self;
     }
 
@@ -216,7 +216,7 @@ internal partial class Module1
         int cloud = *(int*)((IntPtr)self + 1588);
         if (cloud != 0)
         {
-            eoa((AppCloud*)cloud);
+            DestroyAppCloud((AppCloud*)cloud);
             delete((void*)cloud, 800u);
             *(int*)((IntPtr)self + 1588) = 0;
         }
@@ -224,7 +224,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteAppCloud(AppCloud* self, uint flags)
     {
-        eoa(self);
+        DestroyAppCloud(self);
         if ((flags & 1u) != 0u)
         {
             delete((void*)self, 800u);
@@ -245,7 +245,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                cloud = enz(memory, updateServer);
+                cloud = ConstructAppCloud(memory, updateServer);
             }
             else
             {
@@ -267,7 +267,7 @@ internal partial class Module1
     {
         AppAutoUpdate* server = (AppAutoUpdate*)((IntPtr)self + 260);
         lstrcpyA((sbyte*)server, updateServer);
-        euo(*(int*)((IntPtr)self + 1588), (sbyte*)server);
+        SetCloudServer(*(int*)((IntPtr)self + 1588), (sbyte*)server);
     }
 
     internal static unsafe void StopAutoUpdate(AppAutoUpdate* self)
@@ -286,7 +286,7 @@ internal partial class Module1
             uint worker = (uint)*(int*)((IntPtr)self + 1580);
             if (worker != 0u)
             {
-                drk(worker);
+                WaitForThread(worker);
             }
             CancelUpdateCheck(self);
             threadAddress = (uint)(*(int*)((IntPtr)self + 1580));
@@ -328,7 +328,7 @@ internal partial class Module1
         checkThread = (uint)(*(int*)((IntPtr)self + 1584));
         if (checkThread != 0u)
         {
-            drk(checkThread);
+            WaitForThread(checkThread);
         }
         *(sbyte*)((IntPtr)self + 1592) = 0;
         return true;
@@ -371,7 +371,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return drx(self, _Ptr, _Off, length);
+        return StringFind(self, _Ptr, _Off, length);
     }
 
     internal static unsafe void DestroyGj(std.gj* self) {}
@@ -417,7 +417,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return elv(self, _Ptr, length);
+        return StringAssign(self, _Ptr, length);
     }
 
     internal static unsafe void DeallocateWide(std.ia* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
@@ -687,7 +687,7 @@ internal partial class Module1
 
     internal static unsafe cv.KeyPoint* CopyKeyPoint(cv.KeyPoint* self, cv.KeyPoint* source)
     {
-        eus((cv.dq*)self, (cv.dq*)source);
+        CopyPoint2f((cv.dq*)self, (cv.dq*)source);
         *(float*)((IntPtr)self + 8) = *(float*)((IntPtr)source + 8);
         *(float*)((IntPtr)self + 12) = *(float*)((IntPtr)source + 12);
         *(float*)((IntPtr)self + 16) = *(float*)((IntPtr)source + 16);
@@ -707,9 +707,9 @@ internal partial class Module1
 
     internal static unsafe void StartTimer(CTimer* self) => QueryPerformanceCounter((_LARGE_INTEGER*)self);
 
-    internal static unsafe uint DeviceThreadProc(void* param) => (uint)dan((AppDeviceManager*)param);
+    internal static unsafe uint DeviceThreadProc(void* param) => (uint)RunDeviceThread((AppDeviceManager*)param);
 
-    internal static unsafe uint StreamThreadProc(void* param) => (uint)das((AppDeviceManager*)param);
+    internal static unsafe uint StreamThreadProc(void* param) => (uint)RunStreamThread((AppDeviceManager*)param);
 
     internal static unsafe void* DeleteCameraStateManager(CameraStateManager* self, uint flags)
     {
@@ -753,7 +753,7 @@ internal partial class Module1
         uint device = (uint)(*(int*)((IntPtr)self + 88));
         if (device != 0u)
         {
-            elm(device, 3840u, 1080u);
+            SetCaptureSize(device, 3840u, 1080u);
         }
     }
 
@@ -782,7 +782,7 @@ internal partial class Module1
             } while (*end != (sbyte)(0));
             length = (uint)(end - _Ptr);
         }
-        return elv(self, _Ptr, length);
+        return StringAssign(self, _Ptr, length);
     }
 
     internal static unsafe void delete(void* memory, void* place) { }
@@ -797,7 +797,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteBl(std.bl* self, uint flags)
     {
-        evh(self);
+        DestroyPointVector(self);
         if ((flags & 1u) != 0u)
         {
             delete((void*)self, 12u);
@@ -865,7 +865,7 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         }
@@ -886,7 +886,7 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         }
@@ -912,7 +912,7 @@ internal partial class Module1
 
     internal static unsafe std.rp* ConstructRp(std.rp* self, std._Zero_then_variadic_args_t tag)
     {
-        evk((std.rs*)self);
+        ConstructPoint2fVector((std.rs*)self);
         return self;
     }
 
@@ -932,7 +932,7 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         }
@@ -955,7 +955,7 @@ internal partial class Module1
         {
             if (_Ptr != null)
             {
-                eus(_Ptr, source);
+                CopyPoint2f(_Ptr, source);
             }
             constructed = true;
         }

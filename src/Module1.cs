@@ -11,13 +11,13 @@ internal partial class Module1
 		bool result = false;
 		int index = *(int*)((nint)device + 8);
 		BaseVideoDevice* slot = (BaseVideoDevice*)((nint)device + index * 40);
-		if (ese((VideoQueue*)((nint)device + 96), (VideoFrame*)((nint)slot + 16), 100u, true))
+		if (PopFrame((VideoQueue*)((nint)device + 96), (VideoFrame*)((nint)slot + 16), 100u, true))
 		{
 			*(int*)yuy2Frame = *(int*)((nint)slot + 16);
 			*(int*)yuy2FrameW = *(int*)((nint)slot + 20);
 			*(int*)yuy2FrameH = *(int*)((nint)slot + 24);
 			*(int*)yuy2FrameSize = *(int*)((nint)slot + 40);
-			if (ese((VideoQueue*)((nint)device + 140), (VideoFrame*)((nint)slot + 56), 100u, true))
+			if (PopFrame((VideoQueue*)((nint)device + 140), (VideoFrame*)((nint)slot + 56), 100u, true))
 			{
 				*(int*)scaledFrame = *(int*)((nint)slot + 56);
 				*(int*)scaledFrameW = *(int*)((nint)slot + 60);
@@ -90,7 +90,7 @@ internal partial class Module1
 
 	internal unsafe static CameraStateManager* ConstructCameraStateManager(CameraStateManager* manager)
 	{
-		elj(manager);
+		InitCameraStateManager(manager);
 		return manager;
 	}
 
@@ -157,7 +157,7 @@ internal partial class Module1
 		uint owned = (uint)(*(int*)((nint)manager + 264));
 		if (owned != 0u)
 		{
-			ext(owned);
+			FreeOwnedFrameBuffer(owned);
 			*(int*)((nint)manager + 264) = 0;
 		}
 	}
@@ -201,17 +201,17 @@ internal partial class Module1
 			while (*end != 0);
 			length = (uint)(int)((nint)end - (nint)_Ptr);
 		}
-		return elv(str, _Ptr, length);
+		return StringAssign(str, _Ptr, length);
 	}
 
 	internal unsafe static std.bk* AssignString(std.bk* str, std.bk* _Right)
 	{
-		return elv(str, _Right, 0u, uint.MaxValue);
+		return StringAssign(str, _Right, 0u, uint.MaxValue);
 	}
 
 	internal unsafe static std.bk* SetString(std.bk* str, std.bk* _Right)
 	{
-		return elv(str, _Right, 0u, uint.MaxValue);
+		return StringAssign(str, _Right, 0u, uint.MaxValue);
 	}
 
 	internal unsafe static std.bk* SetString(std.bk* str, sbyte* _Ptr)
@@ -231,7 +231,7 @@ internal partial class Module1
 			while (*end != 0);
 			length = (uint)(int)((nint)end - (nint)_Ptr);
 		}
-		return elv(str, _Ptr, length);
+		return StringAssign(str, _Ptr, length);
 	}
 
 	internal unsafe static std.bk* ForwardString(std.bk* _Arg)
@@ -278,7 +278,7 @@ internal partial class Module1
 
 	internal unsafe static void* DeleteAppDeviceManager(AppDeviceManager* manager, uint flags)
 	{
-		daa(manager);
+		DestroyDeviceManager(manager);
 		if ((flags & 1u) != 0u)
 		{
 			delete((void*)manager, 120u);
@@ -304,8 +304,8 @@ internal partial class Module1
 	{
 		if ((nint)str != (nint)_Right)
 		{
-			cvz(str, true, 0u);
-			dse(str, _Right);
+			StringTidy(str, true, 0u);
+			StringConstructCopy(str, _Right);
 		}
 		return str;
 	}
@@ -347,7 +347,7 @@ internal partial class Module1
 			while (*(short*)end != 0);
 			length = (uint)(int)(((nint)end - (nint)_Ptr) / 2);
 		}
-		return cwv(str, _Ptr, length);
+		return WideStringAssign(str, _Ptr, length);
 	}
 
 	internal unsafe static char* ToCharPointer(char* _Val)
@@ -432,9 +432,9 @@ internal partial class Module1
 
 	internal unsafe static void ConstructFromRange(std.bk* str, char* _First, char* _Last, std.forward_iterator_tag tag)
 	{
-		ely(str, (uint)(int)(((nint)_Last - (nint)_First) / 2));
+		StringReserve(str, (uint)(int)(((nint)_Last - (nint)_First) / 2));
 		std.input_iterator_tag inputTag = default(std.input_iterator_tag);
-		ene(str, _First, _Last, inputTag);
+		StringAppendNarrowed(str, _First, _Last, inputTag);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -538,7 +538,7 @@ internal partial class Module1
 
 	internal unsafe static void* DeleteHttpClientRequest(HTTPClientRequest* request, uint flags)
 	{
-		eom(request);
+		DestroyHttpClientRequest(request);
 		if ((flags & 1u) != 0u)
 		{
 			delete((void*)request, 16u);
@@ -741,7 +741,7 @@ internal partial class Module1
 
 	internal unsafe static void* DeleteWebCam(pcWebCam* webCam, uint flags)
 	{
-		eyz(webCam);
+		DestroyWebCam(webCam);
 		if ((flags & 1u) != 0u)
 		{
 			delete((void*)webCam, 360u);
@@ -762,12 +762,12 @@ internal partial class Module1
 
 	internal unsafe static void ShutdownGraph(USBVideoDevice* device)
 	{
-		ezn((pcWebCam*)(*(int*)((nint)device + 468)));
+		WebCamShutdown((pcWebCam*)(*(int*)((nint)device + 468)));
 	}
 
 	internal unsafe static void StartPreview(USBVideoDevice* device)
 	{
-		ezo((pcWebCam*)(*(int*)((nint)device + 468)));
+		WebCamStartPreview((pcWebCam*)(*(int*)((nint)device + 468)));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -780,40 +780,40 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool GetProperty(USBVideoDevice* device, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
 	{
-		return ezf((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, currentVal, minVal, maxVal, defaultVal);
+		return WebCamGetProperty((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, currentVal, minVal, maxVal, defaultVal);
 	}
 
 	internal unsafe static void SetProperty(USBVideoDevice* device, int propertyType, int value)
 	{
-		ezg((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
+		WebCamSetProperty((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
 	}
 
 	internal unsafe static void SetAutoProperty(USBVideoDevice* device, int propertyType, int enableAuto, int value)
 	{
 		bool autoEnabled = enableAuto > 0;
-		ezi((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, autoEnabled, value);
+		WebCamSetAutoProperty((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, autoEnabled, value);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool GetControl(USBVideoDevice* device, int controlType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
 	{
-		return ezj((pcWebCam*)(*(int*)((nint)device + 468)), controlType, currentVal, minVal, maxVal, defaultVal);
+		return WebCamGetControl((pcWebCam*)(*(int*)((nint)device + 468)), controlType, currentVal, minVal, maxVal, defaultVal);
 	}
 
 	internal unsafe static void SetControl(USBVideoDevice* device, int propertyType, int value)
 	{
-		ezk((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
+		WebCamSetControl((pcWebCam*)(*(int*)((nint)device + 468)), propertyType, value);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool GetPanTiltZoom(USBVideoDevice* device, int* currentPanVal, int* currentTiltVal, int* currentZoomVal)
 	{
-		return ezl((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
+		return WebCamGetPanTiltZoom((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
 	}
 
 	internal unsafe static void SetPanTiltZoom(USBVideoDevice* device, int currentPanVal, int currentTiltVal, int currentZoomVal)
 	{
-		ezm((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
+		WebCamSetPanTiltZoom((pcWebCam*)(*(int*)((nint)device + 468)), currentPanVal, currentTiltVal, currentZoomVal);
 	}
 
 	internal unsafe static void LoadDefaultProperties(USBVideoDevice* device)
@@ -825,7 +825,7 @@ internal partial class Module1
 		{
 			USBVideoDevice* range = (USBVideoDevice*)((nint)entry - 8);
 			USBVideoDevice* current = (USBVideoDevice*)((nint)entry + 4);
-			ezf((pcWebCam*)(*(int*)webCam), propertyType, (int*)current, (int*)range, (int*)((nint)range + 4), (int*)entry);
+			WebCamGetProperty((pcWebCam*)(*(int*)webCam), propertyType, (int*)current, (int*)range, (int*)((nint)range + 4), (int*)entry);
 			*(int*)current = *(int*)entry;
 			++propertyType;
 			entry = (USBVideoDevice*)((nint)entry + 16);
@@ -850,22 +850,22 @@ internal partial class Module1
 
 	internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
 	{
-		throw new f.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void ThrowModuleLoadException(string errorMessage)
 	{
-		throw new f.ModuleLoadException(errorMessage);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
 	}
 
 	internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
 	{
-		throw new f.ModuleLoadException(errorMessage, innerException);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void RegisterModuleUninitializer(EventHandler handler)
 	{
-		f.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+		CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	[SecuritySafeCritical]
@@ -895,7 +895,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitializationNeeded()
 	{
-		if (esp() && !cru || esq() && !csb && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
+		if (HasPerProcessInitialization() && !InitializedPerProcess || HasNativeInitialization() && !InitializedNative && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
 		{
 			return true;
 		}
@@ -905,41 +905,41 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool GetInitializedFlag()
 	{
-		return crs;
+		return Initialized;
 	}
 
 	internal static void ResetInitCount()
 	{
-		crw = 0;
+		InitCount = 0;
 	}
 
 	internal static void ResetUninitCount()
 	{
-		crq = 0;
+		UninitCount = 0;
 	}
 
 	internal static void ClearInitFlag()
 	{
-		crz = false;
+		InitFlag = false;
 	}
 
 	internal static void ResetInitProgress()
 	{
-		csa = f.Progress.NotStarted;
+		InitProgress = CrtImplementationDetails.Progress.NotStarted;
 	}
 
 	internal static void ResetNativeProgress()
 	{
-		crx = f.Progress.NotStarted;
+		NativeProgress = CrtImplementationDetails.Progress.NotStarted;
 	}
 
 	internal static void ResetProcessProgress()
 	{
-		cro = f.Progress.NotStarted;
+		ProcessProgress = CrtImplementationDetails.Progress.NotStarted;
 	}
 
 	internal static void ResetDomainProgress()
 	{
-		crr = f.Progress.NotStarted;
+		DomainProgress = CrtImplementationDetails.Progress.NotStarted;
 	}
 }

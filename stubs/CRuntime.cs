@@ -115,41 +115,23 @@ internal partial class Module1
         return dest;
     }
 
-    // strstr
-    internal unsafe static sbyte* fbp(sbyte* text, sbyte* pattern)
-    {
-        for (; ; text++)
-        {
-            int i = 0;
-            while (pattern[i] != 0 && text[i] == pattern[i])
-            {
-                i++;
-            }
-            if (pattern[i] == 0)
-            {
-                return text;
-            }
-            if (*text == 0)
-            {
-                return null;
-            }
-        }
-    }
+    [DllImport("libc", EntryPoint = "strstr")]
+    internal unsafe static extern sbyte* libc_strstr(sbyte* text, sbyte* pattern);
 
     internal unsafe static void __ExceptionPtrCopy(void* dest, void* src) => *(long*)dest = *(long*)src;
 
     internal unsafe static void __ExceptionPtrDestroy(void* ptr) => *(long*)ptr = 0;
 
     // C++/CLI start-up state: this process is a plain managed start, so no native start-up runs.
-    internal static bool cru, csb, crs, crz;
-    internal static int crw, crq;
-    internal static f.Progress csa, crx, cro, crr;
+    internal static bool InitializedPerProcess, InitializedNative, Initialized, InitFlag;
+    internal static int InitCount, UninitCount;
+    internal static CrtImplementationDetails.Progress InitProgress, NativeProgress, ProcessProgress, DomainProgress;
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
     internal static float cov;
     internal static double col;
 
-    internal static bool esp() => false;
+    internal static bool HasPerProcessInitialization() => false;
 
-    internal static bool esq() => false;
+    internal static bool HasNativeInitialization() => false;
 }

@@ -2,7 +2,6 @@
 // (x86 layout), OpenCV, GDI+, Win32, jansson and the MSVC C++/CLI startup types, as
 // sized value types reached through pointers.
 global using AppGlobals = Module1;
-global using f = CrtImplementationDetails;
 using System;
 using System.Runtime.InteropServices;
 

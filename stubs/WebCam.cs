@@ -111,7 +111,7 @@ internal partial class Module1
     }
 
     // property get: current, min, max, default
-    internal unsafe static bool ezf(pcWebCam* webCam, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+    internal unsafe static bool WebCamGetProperty(pcWebCam* webCam, int propertyType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
     {
         *currentVal = WebCamOf(webCam).Properties[propertyType];
         *minVal = 0;
@@ -120,7 +120,7 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static void ezg(pcWebCam* webCam, int propertyType, int value)
+    internal unsafe static void WebCamSetProperty(pcWebCam* webCam, int propertyType, int value)
     {
         WebCam camera = WebCamOf(webCam);
         camera.Properties[propertyType] = Math.Max(0, Math.Min(255, value));
@@ -128,13 +128,13 @@ internal partial class Module1
     }
 
     // auto property: the camera keeps its default while auto is on
-    internal unsafe static void ezi(pcWebCam* webCam, int propertyType, bool autoEnabled, int value)
+    internal unsafe static void WebCamSetAutoProperty(pcWebCam* webCam, int propertyType, bool autoEnabled, int value)
     {
-        ezg(webCam, propertyType, autoEnabled ? 128 : value);
+        WebCamSetProperty(webCam, propertyType, autoEnabled ? 128 : value);
     }
 
     // control get: current, min, max, default
-    internal unsafe static bool ezj(pcWebCam* webCam, int controlType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
+    internal unsafe static bool WebCamGetControl(pcWebCam* webCam, int controlType, int* currentVal, int* minVal, int* maxVal, int* defaultVal)
     {
         *currentVal = WebCamOf(webCam).Controls[controlType];
         *minVal = -100;
@@ -143,12 +143,12 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static void ezk(pcWebCam* webCam, int controlType, int value)
+    internal unsafe static void WebCamSetControl(pcWebCam* webCam, int controlType, int value)
     {
         WebCamOf(webCam).Controls[controlType] = Math.Max(-100, Math.Min(100, value));
     }
 
-    internal unsafe static bool ezl(pcWebCam* webCam, int* pan, int* tilt, int* zoom)
+    internal unsafe static bool WebCamGetPanTiltZoom(pcWebCam* webCam, int* pan, int* tilt, int* zoom)
     {
         int[] controls = WebCamOf(webCam).Controls;
         *pan = controls[0];
@@ -157,25 +157,25 @@ internal partial class Module1
         return true;
     }
 
-    internal unsafe static void ezm(pcWebCam* webCam, int pan, int tilt, int zoom)
+    internal unsafe static void WebCamSetPanTiltZoom(pcWebCam* webCam, int pan, int tilt, int zoom)
     {
-        ezk(webCam, 0, pan);
-        ezk(webCam, 1, tilt);
-        ezk(webCam, 3, zoom);
+        WebCamSetControl(webCam, 0, pan);
+        WebCamSetControl(webCam, 1, tilt);
+        WebCamSetControl(webCam, 3, zoom);
     }
 
     // shut down: the preview stops
-    internal unsafe static void ezn(pcWebCam* webCam)
+    internal unsafe static void WebCamShutdown(pcWebCam* webCam)
     {
         WebCamOf(webCam).Previewing = false;
     }
 
-    internal unsafe static void ezo(pcWebCam* webCam)
+    internal unsafe static void WebCamStartPreview(pcWebCam* webCam)
     {
         WebCamOf(webCam).Previewing = true;
     }
 
-    internal unsafe static void eyz(pcWebCam* webCam)
+    internal unsafe static void DestroyWebCam(pcWebCam* webCam)
     {
         CloseHandle(*(uint*)webCam);
     }

@@ -78,8 +78,8 @@ public class SetupTests
         // the map puts the corners into the full frame, ordered from the top left, on sensor 0
         byte* whiteboard = (byte*)Module1.@new(1368u);
         *(int*)(whiteboard + 1232) = 7;
-        Module1.exr((MapDZ.mapDeepZoom*)whiteboard);
-        Assert.True(Module1.ewl((MapDZ.mapDeepZoom*)whiteboard));
+        Module1.UpdateDeepZoomMap((MapDZ.mapDeepZoom*)whiteboard);
+        Assert.True(Module1.IsDeepZoomMapReady((MapDZ.mapDeepZoom*)whiteboard));
         double[] expected = { 384, 108, 1800, 216, 1536, 972, 384, 972 };
         for (int i = 0; i < 8; i++)
         {
