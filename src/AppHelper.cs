@@ -9,7 +9,7 @@ public partial class AppHelper : IDisposable
     private unsafe AppDeviceManager* m_appDevManager;
     private AppWBVideoDlg m_appWBVideoDlg;
     private unsafe quadrilateral* m_quad;
-    private unsafe std.bl* m_mouse_points;
+    private unsafe std.point_vector* m_mouse_points;
     private bool m_applyDeepZoom;
     private bool m_boardPrepared;
     private bool m_openCLInitialized;
@@ -65,8 +65,8 @@ public partial class AppHelper : IDisposable
         m_applyDeepZoom = false;
         m_boardPrepared = false;
         m_openCLInitialized = false;
-        std.bl* mouse_points = (std.bl*)Module1.@new(12u);
-        std.bl* result = ((mouse_points != null) ? Module1.ConstructPointVector(mouse_points) : null);
+        std.point_vector* mouse_points = (std.point_vector*)Module1.@new(12u);
+        std.point_vector* result = ((mouse_points != null) ? Module1.ConstructPointVector(mouse_points) : null);
         m_mouse_points = result;
         initAutoUpdate();
     }
@@ -74,7 +74,7 @@ public partial class AppHelper : IDisposable
     private unsafe void Destroy()
     {
         CloseWBDetectionLib();
-        std.bl* mouse_points = m_mouse_points;
+        std.point_vector* mouse_points = m_mouse_points;
         if (mouse_points != null)
         {
             Module1.ClearPointVector(mouse_points);

@@ -1,19 +1,19 @@
 internal partial class Module1 {
-    internal static unsafe std.rp* ConstructCompressedPair(std.rp* pair, std._One_then_variadic_args_t tag, std.ri* _Val1) {
-        ConstructPoint2fVector((std.rs*)pair);
+    internal static unsafe std.point2f_vector_pair* ConstructCompressedPair(std.point2f_vector_pair* pair, std._One_then_variadic_args_t tag, std.point2f_allocator* _Val1) {
+        ConstructPoint2fVector((std.point2f_vector_val*)pair);
         return pair;
     }
-    internal static unsafe std.rr* ForwardAllocator(std.rr* _Arg) {
+    internal static unsafe std.point2f_wrap_alloc* ForwardAllocator(std.point2f_wrap_alloc* _Arg) {
         return _Arg;
     }
-    internal static unsafe void SwapAllocators(std.ri* _Left, std.ri* _Right, std.ca tag) {
+    internal static unsafe void SwapAllocators(std.point2f_allocator* _Left, std.point2f_allocator* _Right, std.bool_constant tag) {
     }
-    internal static unsafe void DestroyElements(cv.dq* first, cv.dq* last, std.ri* allocator, std.ca tag) {
+    internal static unsafe void DestroyElements(cv.Point2f* first, cv.Point2f* last, std.point2f_allocator* allocator, std.bool_constant tag) {
     }
-    internal static unsafe std.ri* CopyAllocator(std.ri* allocator, std.ri* _Right) {
+    internal static unsafe std.point2f_allocator* CopyAllocator(std.point2f_allocator* allocator, std.point2f_allocator* _Right) {
         return allocator;
     }
-    internal static unsafe std.ri* AssignAllocator(std.ri* allocator, std.ri* _Right) {
+    internal static unsafe std.point2f_allocator* AssignAllocator(std.point2f_allocator* allocator, std.point2f_allocator* _Right) {
         return allocator;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -21,10 +21,10 @@ internal partial class Module1 {
         return allocator;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool AllocatorsEqual(std.rr* left, std.rr* right) {
+    internal static unsafe bool AllocatorsEqual(std.point2f_wrap_alloc* left, std.point2f_wrap_alloc* right) {
         return true;
     }
-    internal static unsafe void ConstructElement(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+    internal static unsafe void ConstructElement(std.point2f_wrap_alloc* allocator, cv.Point2f* _Ptr, cv.Point2f* source) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -37,7 +37,7 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe void ConstructElementMoved(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+    internal static unsafe void ConstructElementMoved(std.point2f_wrap_alloc* allocator, cv.Point2f* _Ptr, cv.Point2f* source) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -50,20 +50,20 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe cv.dq* UnfancyElement(cv.dq* _Src) {
+    internal static unsafe cv.Point2f* UnfancyElement(cv.Point2f* _Src) {
         return _Src;
     }
-    internal static unsafe cv.dq** StoreElementPointer(cv.dq** _Dest, cv.dq* _Src) {
+    internal static unsafe cv.Point2f** StoreElementPointer(cv.Point2f** _Dest, cv.Point2f* _Src) {
         *_Dest = _Src;
         return _Dest;
     }
-    internal static unsafe std._Any_tag* GetIteratorTag(std._Any_tag* tag, std.ca* category) {
+    internal static unsafe std._Any_tag* GetIteratorTag(std._Any_tag* tag, std.bool_constant* category) {
         return tag;
     }
-    internal static unsafe cv.dq* ForwardElement(cv.dq* _Arg) {
+    internal static unsafe cv.Point2f* ForwardElement(cv.Point2f* _Arg) {
         return _Arg;
     }
-    internal static unsafe void ConstructElementWith(std.ri* allocator, cv.dq* _Ptr, cv.dq* source) {
+    internal static unsafe void ConstructElementWith(std.point2f_allocator* allocator, cv.Point2f* _Ptr, cv.Point2f* source) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -76,10 +76,10 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe cv.dq* MoveElement(cv.dq* _Arg) {
+    internal static unsafe cv.Point2f* MoveElement(cv.Point2f* _Arg) {
         return _Arg;
     }
-    internal static unsafe void ConstructElementViaTraits(std.rr* _Al, cv.dq* _Ptr, cv.dq* source) {
+    internal static unsafe void ConstructElementViaTraits(std.point2f_wrap_alloc* _Al, cv.Point2f* _Ptr, cv.Point2f* source) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -92,7 +92,7 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe void ConstructElementMovedViaTraits(std.rr* allocator, cv.dq* _Ptr, cv.dq* source) {
+    internal static unsafe void ConstructElementMovedViaTraits(std.point2f_wrap_alloc* allocator, cv.Point2f* _Ptr, cv.Point2f* source) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -211,13 +211,13 @@ internal partial class Module1 {
         return tolower(c);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool WideStringEmpty(std.ez* text) {
+    internal static unsafe bool WideStringEmpty(std.wstring* text) {
         return (byte)(*(int*)((nint)text + 16) == 0 ? 1 : 0) != 0;
     }
-    internal static unsafe uint WideStringSize(std.ez* text) {
+    internal static unsafe uint WideStringSize(std.wstring* text) {
         return (uint)(*(int*)((nint)text + 16));
     }
-    internal static unsafe char* WideStringAt(std.ez* text, uint _Off) {
+    internal static unsafe char* WideStringAt(std.wstring* text, uint _Off) {
         char* data;
         if (8u <= (uint)(*(int*)((nint)text + 20))) {
             data = *(char**)text;
@@ -226,7 +226,7 @@ internal partial class Module1 {
         }
         return (char*)((int)(_Off * 2u) + (nint)data);
     }
-    internal static unsafe uint FindString(std.bk* text, std.bk* _Right, uint _Off) {
+    internal static unsafe uint FindString(std.@string* text, std.@string* _Right, uint _Off) {
         sbyte* data;
         uint length = (uint)(*(int*)((nint)_Right + 16));
         if (16u <= (uint)(*(int*)((nint)_Right + 20))) {
@@ -236,10 +236,10 @@ internal partial class Module1 {
         }
         return StringFind(text, data, _Off, length);
     }
-    internal static unsafe uint StringSize(std.bk* text) {
+    internal static unsafe uint StringSize(std.@string* text) {
         return (uint)(*(int*)((nint)text + 16));
     }
-    internal static unsafe std.bz* StringEnd(std.bk* text, std.bz* result) {
+    internal static unsafe std.string_iterator* StringEnd(std.@string* text, std.string_iterator* result) {
         sbyte* data;
         if (16u <= (uint)(*(int*)((nint)text + 20))) {
             data = *(sbyte**)text;
@@ -249,7 +249,7 @@ internal partial class Module1 {
         *(sbyte**)result = data + *(int*)((nint)text + 16);
         return result;
     }
-    internal static unsafe std.bz* StringBegin(std.bk* text, std.bz* result) {
+    internal static unsafe std.string_iterator* StringBegin(std.@string* text, std.string_iterator* result) {
         sbyte* data;
         if (16u <= (uint)(*(int*)((nint)text + 20))) {
             data = *(sbyte**)text;
@@ -259,14 +259,14 @@ internal partial class Module1 {
         *(sbyte**)result = data;
         return result;
     }
-    internal static unsafe std.bz* InitStringIterator(std.bz* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
+    internal static unsafe std.string_iterator* InitStringIterator(std.string_iterator* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
         *(sbyte**)iterator = _Parg;
         return iterator;
     }
-    internal static unsafe sbyte* GetCharAddress(std.hf* allocator, sbyte* _Val) {
+    internal static unsafe sbyte* GetCharAddress(std.char_allocator* allocator, sbyte* _Val) {
         return _Val;
     }
-    internal static unsafe void TakeString(std.bk* text, std.bk* _Right) {
+    internal static unsafe void TakeString(std.@string* text, std.@string* _Right) {
         if ((uint)(*(int*)((nint)_Right + 20)) < 16u) {
             uint count = (uint)(*(int*)((nint)_Right + 16) + 1);
             if (count != 0u) {
@@ -285,23 +285,23 @@ internal partial class Module1 {
     internal static unsafe sbyte* ForwardChars(sbyte* _Val) {
         return _Val;
     }
-    internal static unsafe std.cd* InitConstStringIterator(std.cd* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
+    internal static unsafe std.string_const_iterator* InitConstStringIterator(std.string_const_iterator* iterator, sbyte* _Parg, std._Container_base0* _Pstring) {
         *(sbyte**)iterator = _Parg;
         return iterator;
     }
-    internal static unsafe std.bk* MoveString(std.bk* _Arg) {
+    internal static unsafe std.@string* MoveString(std.@string* _Arg) {
         return _Arg;
     }
     internal static unsafe sbyte* MoveChars(sbyte* _Val) {
         return _Val;
     }
-    internal static unsafe sbyte* GetIteratorPointer(std.bz* iterator) {
+    internal static unsafe sbyte* GetIteratorPointer(std.string_iterator* iterator) {
         return *(sbyte**)iterator;
     }
     internal static unsafe sbyte* UnfancyChars(sbyte* _Ptr) {
         return _Ptr;
     }
-    internal static unsafe std.bz* SetIteratorPointer(std.bz* iterator, sbyte* _Right) {
+    internal static unsafe std.string_iterator* SetIteratorPointer(std.string_iterator* iterator, sbyte* _Right) {
         *(sbyte**)iterator = _Right;
         return iterator;
     }
@@ -459,46 +459,46 @@ internal partial class Module1 {
         }
         return bits;
     }
-    internal static unsafe std.hd* SelectPointAllocator(std.hd* allocator, std.hd* source, std._Nil tag) {
+    internal static unsafe std.point_allocator* SelectPointAllocator(std.point_allocator* allocator, std.point_allocator* source, std._Nil tag) {
         return source;
     }
-    internal static unsafe std.hd* GetPointAllocator(std.hu* pair) {
-        return (std.hd*)pair;
+    internal static unsafe std.point_allocator* GetPointAllocator(std.point_vector_pair* pair) {
+        return (std.point_allocator*)pair;
     }
-    internal static unsafe std.hd* GetConstPointAllocator(std.hu* pair) {
-        return (std.hd*)pair;
+    internal static unsafe std.point_allocator* GetConstPointAllocator(std.point_vector_pair* pair) {
+        return (std.point_allocator*)pair;
     }
-    internal static unsafe std.iq* CopyPointAllocator(std.iq* allocator, std.iq* _Al) {
+    internal static unsafe std.point_wrap_alloc* CopyPointAllocator(std.point_wrap_alloc* allocator, std.point_wrap_alloc* _Al) {
         return allocator;
     }
-    internal static unsafe void DeallocatePoints(std.hd* allocator, point* _Ptr, uint _Count) {
+    internal static unsafe void DeallocatePoints(std.point_allocator* allocator, point* _Ptr, uint _Count) {
         Deallocate((void*)_Ptr, _Count, 16u);
     }
-    internal static unsafe point* AllocatePoints(std.hd* allocator, uint _Count) {
+    internal static unsafe point* AllocatePoints(std.point_allocator* allocator, uint _Count) {
         return (point*)Allocate(_Count, 16u, true);
     }
-    internal static unsafe std.hv* GetPointVectorData(std.hu* pair) {
-        return (std.hv*)pair;
+    internal static unsafe std.point_vector_val* GetPointVectorData(std.point_vector_pair* pair) {
+        return (std.point_vector_val*)pair;
     }
-    internal static unsafe std.hv* GetConstPointVectorData(std.hu* pair) {
-        return (std.hv*)pair;
+    internal static unsafe std.point_vector_val* GetConstPointVectorData(std.point_vector_pair* pair) {
+        return (std.point_vector_val*)pair;
     }
-    internal static unsafe uint MaxPointCount(std.hd* allocator, std._Nil tag) {
+    internal static unsafe uint MaxPointCount(std.point_allocator* allocator, std._Nil tag) {
         return 268435455u;
     }
-    internal static unsafe point* AllocatePoints(std.iq* allocator, uint _Count) {
+    internal static unsafe point* AllocatePoints(std.point_wrap_alloc* allocator, uint _Count) {
         return (point*)Allocate(_Count, 16u, true);
     }
-    internal static unsafe void DeallocatePoints(std.iq* allocator, point* _Ptr, uint _Count) {
+    internal static unsafe void DeallocatePoints(std.point_wrap_alloc* allocator, point* _Ptr, uint _Count) {
         Deallocate((void*)_Ptr, _Count, 16u);
     }
-    internal static unsafe uint MaxPointCount(std.iq* _Al) {
+    internal static unsafe uint MaxPointCount(std.point_wrap_alloc* _Al) {
         return 268435455u;
     }
-    internal static unsafe uint MaxPointCountOf(std.iq* allocator) {
+    internal static unsafe uint MaxPointCountOf(std.point_wrap_alloc* allocator) {
         return 268435455u;
     }
-    internal static unsafe cv.dq* AddressOfElement(cv.dq* _Val) {
+    internal static unsafe cv.Point2f* AddressOfElement(cv.Point2f* _Val) {
         return _Val;
     }
     internal static unsafe point* AddressOfPoint(point* _Val) {
@@ -507,22 +507,22 @@ internal partial class Module1 {
     internal static unsafe point* UnfancyPoint(point* _Ptr) {
         return _Ptr;
     }
-    internal static unsafe std.hd* ForwardPointAllocator(std.hd* _Arg) {
+    internal static unsafe std.point_allocator* ForwardPointAllocator(std.point_allocator* _Arg) {
         return _Arg;
     }
-    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator, std.iq* _Right) {
+    internal static unsafe std.point_allocator* InitPointAllocator(std.point_allocator* allocator, std.point_wrap_alloc* _Right) {
         return allocator;
     }
-    internal static unsafe std.hu* InitPointPair(std.hu* pair, std._Zero_then_variadic_args_t tag) {
-        ZeroVectorPointers((std.hv*)pair);
+    internal static unsafe std.point_vector_pair* InitPointPair(std.point_vector_pair* pair, std._Zero_then_variadic_args_t tag) {
+        ZeroVectorPointers((std.point_vector_val*)pair);
         return pair;
     }
-    internal static unsafe void DestroyPoints(point* _First, point* _Last, std.hd* _Al) {
+    internal static unsafe void DestroyPoints(point* _First, point* _Last, std.point_allocator* _Al) {
     }
-    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator) {
+    internal static unsafe std.point_allocator* InitPointAllocator(std.point_allocator* allocator) {
         return allocator;
     }
-    internal static unsafe std.iq* InitPointAllocator(std.iq* allocator) {
+    internal static unsafe std.point_wrap_alloc* InitPointAllocator(std.point_wrap_alloc* allocator) {
         return allocator;
     }
     internal static unsafe point* ForwardPoint(point* _Arg) {
@@ -531,19 +531,19 @@ internal partial class Module1 {
     internal static unsafe point* MovePoint(point* _Arg) {
         return _Arg;
     }
-    internal static unsafe std.hd* MovePointAllocator(std.hd* _Arg) {
+    internal static unsafe std.point_allocator* MovePointAllocator(std.point_allocator* _Arg) {
         return _Arg;
     }
-    internal static unsafe std.hu* InitPointPair(std.hu* pair, std._One_then_variadic_args_t tag, std.hd* _Val1) {
-        ZeroVectorPointers((std.hv*)pair);
+    internal static unsafe std.point_vector_pair* InitPointPair(std.point_vector_pair* pair, std._One_then_variadic_args_t tag, std.point_allocator* _Val1) {
+        ZeroVectorPointers((std.point_vector_val*)pair);
         return pair;
     }
-    internal static unsafe std.iq* ForwardPointAllocator(std.iq* _Arg) {
+    internal static unsafe std.point_wrap_alloc* ForwardPointAllocator(std.point_wrap_alloc* _Arg) {
         return _Arg;
     }
-    internal static unsafe void DestroyPoints(point* first, point* last, std.hd* allocator, std.ca tag) {
+    internal static unsafe void DestroyPoints(point* first, point* last, std.point_allocator* allocator, std.bool_constant tag) {
     }
-    internal static unsafe std.hd* InitPointAllocator(std.hd* allocator, std.hd* _Right) {
+    internal static unsafe std.point_allocator* InitPointAllocator(std.point_allocator* allocator, std.point_allocator* _Right) {
         return allocator;
     }
     internal static unsafe point* PassPoint(point* _Src) {
@@ -553,7 +553,7 @@ internal partial class Module1 {
         *_Dest = _Src;
         return _Dest;
     }
-    internal static unsafe void ConstructPoint(std.hd* allocator, point* _Ptr) {
+    internal static unsafe void ConstructPoint(std.point_allocator* allocator, point* _Ptr) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -569,7 +569,7 @@ internal partial class Module1 {
     internal static unsafe std._Trivially_copyable_ptr_iterator_tag* GetPointerTag(std._Trivially_copyable_ptr_iterator_tag* tag, point** first, point** last) {
         return tag;
     }
-    internal static unsafe void ConstructPoint(std.iq* _Al, point* _Ptr) {
+    internal static unsafe void ConstructPoint(std.point_wrap_alloc* _Al, point* _Ptr) {
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -588,7 +588,7 @@ internal partial class Module1 {
     internal static unsafe point* ForwardPointReference(point* _Arg) {
         return _Arg;
     }
-    internal static unsafe void ConstructPointViaTraits(std.iq* allocator, point* _Ptr) {
+    internal static unsafe void ConstructPointViaTraits(std.point_wrap_alloc* allocator, point* _Ptr) {
         bool constructed = false;
         try {
             if (_Ptr != null) {

@@ -354,7 +354,7 @@ internal partial class Module1
         *(sbyte*)((IntPtr)self + 1592) = 0;
     }
 
-    internal static unsafe uint FindCString(std.bk* self, sbyte* _Ptr, uint _Off)
+    internal static unsafe uint FindCString(std.@string* self, sbyte* _Ptr, uint _Off)
     {
         sbyte* end;
         uint length;
@@ -374,33 +374,33 @@ internal partial class Module1
         return StringFind(self, _Ptr, _Off, length);
     }
 
-    internal static unsafe void DestroyGj(std.gj* self) {}
+    internal static unsafe void DestroyWstringPair(std.wstring_pair* self) {}
 
-    internal static unsafe void DestroyGk(std.gk* self) {}
+    internal static unsafe void DestroyStringPair(std.string_pair* self) {}
 
-    internal static unsafe void DestroyGn(std.gn* self) {}
+    internal static unsafe void DestroyWstringAlloc(std.wstring_alloc* self) {}
 
-    internal static unsafe void DestroyGo(std.go* self) {}
+    internal static unsafe void DestroyStringAlloc(std.string_alloc* self) {}
 
-    internal static unsafe void DestroyGr(std.gr* self) {}
+    internal static unsafe void DestroyWstringVal(std.wstring_val* self) {}
 
-    internal static unsafe void DestroyGs(std.gs* self) { }
+    internal static unsafe void DestroyStringVal(std.string_val* self) { }
 
-    internal static unsafe void DestroyGrBuffer(std.gr._Bxty* self) { }
+    internal static unsafe void DestroyWstringValBuffer(std.wstring_val._Bxty* self) { }
 
-    internal static unsafe void DestroyGsBuffer(std.gs._Bxty* self) { }
+    internal static unsafe void DestroyStringValBuffer(std.string_val._Bxty* self) { }
 
-    internal static unsafe std.hf* SelectHfAllocator(std.hf* self, std.hf* other, std._Nil unused) => other;
+    internal static unsafe std.char_allocator* SelectCharAllocator(std.char_allocator* self, std.char_allocator* other, std._Nil unused) => other;
 
-    internal static unsafe uint* GkSize(std.gk* self) => (uint*)((IntPtr)self + 16);
+    internal static unsafe uint* StringPairSize(std.string_pair* self) => (uint*)((IntPtr)self + 16);
 
-    internal static unsafe uint* GkSizeConst(std.gk* self) => (uint*)((IntPtr)self + 16);
+    internal static unsafe uint* StringPairSizeConst(std.string_pair* self) => (uint*)((IntPtr)self + 16);
 
-    internal static unsafe std.hf* GkAllocator(std.gk* self) => (std.hf*)self;
+    internal static unsafe std.char_allocator* StringPairAllocator(std.string_pair* self) => (std.char_allocator*)self;
 
-    internal static unsafe std.hf* GkAllocatorConst(std.gk* self) => (std.hf*)self;
+    internal static unsafe std.char_allocator* StringPairAllocatorConst(std.string_pair* self) => (std.char_allocator*)self;
 
-    internal static unsafe std.bk* AssignCString(std.bk* self, sbyte* _Ptr)
+    internal static unsafe std.@string* AssignCString(std.@string* self, sbyte* _Ptr)
     {
         sbyte* end;
         uint length;
@@ -420,43 +420,43 @@ internal partial class Module1
         return StringAssign(self, _Ptr, length);
     }
 
-    internal static unsafe void DeallocateWide(std.ia* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
+    internal static unsafe void DeallocateWide(std.wchar_allocator* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
 
-    internal static unsafe std.ia* SelectIaAllocator(std.ia* self, std.ia* other, std._Nil unused) => other;
+    internal static unsafe std.wchar_allocator* SelectWcharAllocator(std.wchar_allocator* self, std.wchar_allocator* other, std._Nil unused) => other;
 
-    internal static unsafe uint* GjCapacity(std.gj* self) => (uint*)((IntPtr)self + 20);
+    internal static unsafe uint* WstringPairCapacity(std.wstring_pair* self) => (uint*)((IntPtr)self + 20);
 
-    internal static unsafe uint* GjSize(std.gj* self) => (uint*)((IntPtr)self + 16);
+    internal static unsafe uint* WstringPairSize(std.wstring_pair* self) => (uint*)((IntPtr)self + 16);
 
-    internal static unsafe uint* GjSizeConst(std.gj* self) => (uint*)((IntPtr)self + 16);
+    internal static unsafe uint* WstringPairSizeConst(std.wstring_pair* self) => (uint*)((IntPtr)self + 16);
 
-    internal static unsafe std.gr._Bxty* GjBuffer(std.gj* self) => (std.gr._Bxty*)self;
+    internal static unsafe std.wstring_val._Bxty* WstringPairBuffer(std.wstring_pair* self) => (std.wstring_val._Bxty*)self;
 
-    internal static unsafe std.gr* GjValue(std.gj* self) => (std.gr*)self;
+    internal static unsafe std.wstring_val* WstringPairValue(std.wstring_pair* self) => (std.wstring_val*)self;
 
-    internal static unsafe std.gr* GjValueConst(std.gj* self) => (std.gr*)self;
+    internal static unsafe std.wstring_val* WstringPairValueConst(std.wstring_pair* self) => (std.wstring_val*)self;
 
-    internal static unsafe std.ia* GjAllocator(std.gj* self) => (std.ia*)self;
+    internal static unsafe std.wchar_allocator* WstringPairAllocator(std.wstring_pair* self) => (std.wchar_allocator*)self;
 
-    internal static unsafe std.ia* GjAllocatorConst(std.gj* self) => (std.ia*)self;
+    internal static unsafe std.wchar_allocator* WstringPairAllocatorConst(std.wstring_pair* self) => (std.wchar_allocator*)self;
 
-    internal static unsafe std.hf* GoAllocator(std.go* self) => (std.hf*)self;
+    internal static unsafe std.char_allocator* StringAllocAllocator(std.string_alloc* self) => (std.char_allocator*)self;
 
-    internal static unsafe std.hf* GoAllocatorConst(std.go* self) => (std.hf*)self;
+    internal static unsafe std.char_allocator* StringAllocAllocatorConst(std.string_alloc* self) => (std.char_allocator*)self;
 
-    internal static unsafe std.ie* CopyIeAllocator(std.ie* self, std.ie* _Al) => self;
+    internal static unsafe std.char_wrap_alloc* CopyCharWrapAlloc(std.char_wrap_alloc* self, std.char_wrap_alloc* _Al) => self;
 
-    internal static unsafe void DeallocateNarrow(std.hf* self, sbyte* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 1u);
+    internal static unsafe void DeallocateNarrow(std.char_allocator* self, sbyte* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 1u);
 
-    internal static unsafe uint* GkCapacity(std.gk* self) => (uint*)((IntPtr)self + 20);
+    internal static unsafe uint* StringPairCapacity(std.string_pair* self) => (uint*)((IntPtr)self + 20);
 
-    internal static unsafe std.gs._Bxty* GkBuffer(std.gk* self) => (std.gs._Bxty*)self;
+    internal static unsafe std.string_val._Bxty* StringPairBuffer(std.string_pair* self) => (std.string_val._Bxty*)self;
 
-    internal static unsafe std.gs* GkValue(std.gk* self) => (std.gs*)self;
+    internal static unsafe std.string_val* StringPairValue(std.string_pair* self) => (std.string_val*)self;
 
-    internal static unsafe std.gs* GkValueConst(std.gk* self) => (std.gs*)self;
+    internal static unsafe std.string_val* StringPairValueConst(std.string_pair* self) => (std.string_val*)self;
 
-    internal static unsafe void SetWideSize(std.ez* self, uint _Newsize)
+    internal static unsafe void SetWideSize(std.wstring* self, uint _Newsize)
     {
         *(int*)((IntPtr)self + 16) = (int)_Newsize;
         char* buffer;
@@ -472,7 +472,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsInsideNarrow(std.bk* self, sbyte* _Ptr)
+    internal static unsafe bool IsInsideNarrow(std.@string* self, sbyte* _Ptr)
     {
         if (_Ptr != null)
         {
@@ -505,7 +505,7 @@ internal partial class Module1
         return false;
     }
 
-    internal static unsafe uint ClampNarrowCount(std.bk* self, uint _Off, uint _Size)
+    internal static unsafe uint ClampNarrowCount(std.@string* self, uint _Off, uint _Size)
     {
         uint remaining = (uint)(*(int*)((IntPtr)self + 16)) - _Off;
         uint count;
@@ -520,21 +520,21 @@ internal partial class Module1
         return count;
     }
 
-    internal static unsafe std.gr* GnValue(std.gn* self) => (std.gr*)self;
+    internal static unsafe std.wstring_val* WstringAllocValue(std.wstring_alloc* self) => (std.wstring_val*)self;
 
-    internal static unsafe std.gr* GnValueConst(std.gn* self) => (std.gr*)self;
+    internal static unsafe std.wstring_val* WstringAllocValueConst(std.wstring_alloc* self) => (std.wstring_val*)self;
 
-    internal static unsafe std.ia* GnAllocator(std.gn* self) => (std.ia*)self;
+    internal static unsafe std.wchar_allocator* WstringAllocAllocator(std.wstring_alloc* self) => (std.wchar_allocator*)self;
 
-    internal static unsafe std.ia* GnAllocatorConst(std.gn* self) => (std.ia*)self;
+    internal static unsafe std.wchar_allocator* WstringAllocAllocatorConst(std.wstring_alloc* self) => (std.wchar_allocator*)self;
 
-    internal static unsafe std.ig* CopyIgAllocator(std.ig* self, std.ig* _Al) => self;
+    internal static unsafe std.wchar_wrap_alloc* CopyWcharWrapAlloc(std.wchar_wrap_alloc* self, std.wchar_wrap_alloc* _Al) => self;
 
-    internal static unsafe std.gs* GoValue(std.go* self) => (std.gs*)self;
+    internal static unsafe std.string_val* StringAllocValue(std.string_alloc* self) => (std.string_val*)self;
 
-    internal static unsafe std.gs* GoValueConst(std.go* self) => (std.gs*)self;
+    internal static unsafe std.string_val* StringAllocValueConst(std.string_alloc* self) => (std.string_val*)self;
 
-    internal static unsafe uint ClampWideCount(std.ez* self, uint _Off, uint _Size)
+    internal static unsafe uint ClampWideCount(std.wstring* self, uint _Off, uint _Size)
     {
         uint remaining = (uint)(*(int*)((IntPtr)self + 16)) - _Off;
         uint count;
@@ -549,57 +549,57 @@ internal partial class Module1
         return count;
     }
 
-    internal static unsafe uint WideMaxSize(std.ez* self) => 2147483646u;
+    internal static unsafe uint WideMaxSize(std.wstring* self) => 2147483646u;
 
-    internal static unsafe uint NarrowMaxSize(std.bk* self) => 4294967294u;
+    internal static unsafe uint NarrowMaxSize(std.@string* self) => 4294967294u;
 
-    internal static unsafe void DeallocateWideIg(std.ig* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
+    internal static unsafe void DeallocateWideWcharWrapAlloc(std.wchar_wrap_alloc* self, char* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 2u);
 
-    internal static unsafe std.ig* AssignIgAllocator(std.ig* self, std.ig* other) => self;
+    internal static unsafe std.wchar_wrap_alloc* AssignWcharWrapAlloc(std.wchar_wrap_alloc* self, std.wchar_wrap_alloc* other) => self;
 
-    internal static unsafe void DeallocateNarrowIe(std.ie* self, sbyte* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 1u);
+    internal static unsafe void DeallocateNarrowCharWrapAlloc(std.char_wrap_alloc* self, sbyte* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 1u);
 
-    internal static unsafe std.ie* AssignIeAllocator(std.ie* self, std.ie* other) => self;
+    internal static unsafe std.char_wrap_alloc* AssignCharWrapAlloc(std.char_wrap_alloc* self, std.char_wrap_alloc* other) => self;
 
-    internal static unsafe uint IaMaxSize(std.ia* self, std._Nil unused) => 2147483647u;
+    internal static unsafe uint WcharAllocatorMaxSize(std.wchar_allocator* self, std._Nil unused) => 2147483647u;
 
-    internal static unsafe char* AllocateWideIa(std.ia* self, uint _Count) => (char*)Allocate(_Count, 2u, true);
+    internal static unsafe char* AllocateWideWcharAllocator(std.wchar_allocator* self, uint _Count) => (char*)Allocate(_Count, 2u, true);
 
-    internal static unsafe uint HfMaxSize(std.hf* self, std._Nil unused) => uint.MaxValue;
+    internal static unsafe uint CharAllocatorMaxSize(std.char_allocator* self, std._Nil unused) => uint.MaxValue;
 
-    internal static unsafe sbyte* AllocateNarrowHf(std.hf* self, uint _Count) => (sbyte*)Allocate(_Count, 1u, true);
+    internal static unsafe sbyte* AllocateNarrowCharAllocator(std.char_allocator* self, uint _Count) => (sbyte*)Allocate(_Count, 1u, true);
 
-    internal static unsafe uint IgMaxSizeOf(std.ig* _Al) => 2147483647u;
+    internal static unsafe uint WcharWrapAllocMaxSizeOf(std.wchar_wrap_alloc* _Al) => 2147483647u;
 
-    internal static unsafe uint IeMaxSizeOf(std.ie* _Al) => uint.MaxValue;
+    internal static unsafe uint CharWrapAllocMaxSizeOf(std.char_wrap_alloc* _Al) => uint.MaxValue;
 
-    internal static unsafe char* AllocateWideIg(std.ig* self, uint _Count) => (char*)Allocate(_Count, 2u, true);
+    internal static unsafe char* AllocateWideWcharWrapAlloc(std.wchar_wrap_alloc* self, uint _Count) => (char*)Allocate(_Count, 2u, true);
 
-    internal static unsafe sbyte* AllocateNarrowIe(std.ie* self, uint _Count) => (sbyte*)Allocate(_Count, 1u, true);
+    internal static unsafe sbyte* AllocateNarrowCharWrapAlloc(std.char_wrap_alloc* self, uint _Count) => (sbyte*)Allocate(_Count, 1u, true);
 
-    internal static unsafe uint IgMaxSize(std.ig* self) => 2147483647u;
+    internal static unsafe uint WcharWrapAllocMaxSize(std.wchar_wrap_alloc* self) => 2147483647u;
 
-    internal static unsafe uint IeMaxSize(std.ie* self) => uint.MaxValue;
+    internal static unsafe uint CharWrapAllocMaxSize(std.char_wrap_alloc* self) => uint.MaxValue;
 
     internal static void NoOp() {}
 
-    internal static unsafe std.hf* ForwardHf(std.hf* _Arg) => _Arg;
+    internal static unsafe std.char_allocator* ForwardCharAllocator(std.char_allocator* _Arg) => _Arg;
 
-    internal static unsafe std.hf* ConstructHfFromIe(std.hf* self, std.ie* _Right) => self;
+    internal static unsafe std.char_allocator* ConstructCharAllocatorFromCharWrapAlloc(std.char_allocator* self, std.char_wrap_alloc* _Right) => self;
 
     internal static unsafe char** AddressOfWidePtr(char** _Val) => _Val;
 
-    internal static unsafe void DestroyWidePtrIa(std.ia* self, char** _Ptr) { }
+    internal static unsafe void DestroyWidePtrWcharAllocator(std.wchar_allocator* self, char** _Ptr) { }
 
     internal static unsafe char* UnfancyWide(char* _Ptr) => _Ptr;
 
     internal static unsafe sbyte** AddressOfNarrowPtr(sbyte** _Val) => _Val;
 
-    internal static unsafe void DestroyNarrowPtrHf(std.hf* self, sbyte** _Ptr) { }
+    internal static unsafe void DestroyNarrowPtrCharAllocator(std.char_allocator* self, sbyte** _Ptr) { }
 
     internal static unsafe sbyte* UnfancyNarrow(sbyte* _Ptr) => _Ptr;
 
-    internal static unsafe void ConstructNarrowPtrHf(std.hf* self, sbyte** _Ptr, sbyte** source)
+    internal static unsafe void ConstructNarrowPtrCharAllocator(std.char_allocator* self, sbyte** _Ptr, sbyte** source)
     {
         if (_Ptr != null)
         {
@@ -607,9 +607,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.ia* ConstructIaFromIg(std.ia* self, std.ig* _Right) => self;
+    internal static unsafe std.wchar_allocator* ConstructWcharAllocatorFromWcharWrapAlloc(std.wchar_allocator* self, std.wchar_wrap_alloc* _Right) => self;
 
-    internal static unsafe void ConstructWidePtrIa(std.ia* self, char** _Ptr, char** source)
+    internal static unsafe void ConstructWidePtrWcharAllocator(std.wchar_allocator* self, char** _Ptr, char** source)
     {
         if (_Ptr != null)
         {
@@ -617,29 +617,29 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.ia* MoveIa(std.ia* _Arg) => _Arg;
+    internal static unsafe std.wchar_allocator* MoveWcharAllocator(std.wchar_allocator* _Arg) => _Arg;
 
-    internal static unsafe std.hf* AddressOfHf(std.hf* self) => self;
+    internal static unsafe std.char_allocator* AddressOfCharAllocator(std.char_allocator* self) => self;
 
-    internal static unsafe std.ie* AddressOfIe(std.ie* self) => self;
+    internal static unsafe std.char_wrap_alloc* AddressOfCharWrapAlloc(std.char_wrap_alloc* self) => self;
 
-    internal static unsafe std.gr._Bxty* AddressOfGrBuffer(std.gr._Bxty* self) => self;
+    internal static unsafe std.wstring_val._Bxty* AddressOfWstringValBuffer(std.wstring_val._Bxty* self) => self;
 
-    internal static unsafe std.gs._Bxty* AddressOfGsBuffer(std.gs._Bxty* self) => self;
+    internal static unsafe std.string_val._Bxty* AddressOfStringValBuffer(std.string_val._Bxty* self) => self;
 
-    internal static unsafe std.hf* MoveHf(std.hf* _Arg) => _Arg;
+    internal static unsafe std.char_allocator* MoveCharAllocator(std.char_allocator* _Arg) => _Arg;
 
-    internal static unsafe std.ie* MoveIe(std.ie* _Arg) => _Arg;
+    internal static unsafe std.char_wrap_alloc* MoveCharWrapAlloc(std.char_wrap_alloc* _Arg) => _Arg;
 
-    internal static unsafe void DestroyWidePtrWith(std.ig* _Al, char** _Ptr) { }
+    internal static unsafe void DestroyWidePtrWith(std.wchar_wrap_alloc* _Al, char** _Ptr) { }
 
-    internal static unsafe std.ia* ForwardIa(std.ia* _Arg) => _Arg;
+    internal static unsafe std.wchar_allocator* ForwardWcharAllocator(std.wchar_allocator* _Arg) => _Arg;
 
-    internal static unsafe void DestroyNarrowPtrWith(std.ie* _Al, sbyte** _Ptr) { }
+    internal static unsafe void DestroyNarrowPtrWith(std.char_wrap_alloc* _Al, sbyte** _Ptr) { }
 
     internal static unsafe sbyte** ForwardNarrowPtr(sbyte** _Arg) => _Arg;
 
-    internal static unsafe void ConstructNarrowPtrWith(std.ie* _Al, sbyte** _Ptr, sbyte** source)
+    internal static unsafe void ConstructNarrowPtrWith(std.char_wrap_alloc* _Al, sbyte** _Ptr, sbyte** source)
     {
         if (_Ptr != null)
         {
@@ -647,11 +647,11 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.ig* ForwardIg(std.ig* _Arg) => _Arg;
+    internal static unsafe std.wchar_wrap_alloc* ForwardWcharWrapAlloc(std.wchar_wrap_alloc* _Arg) => _Arg;
 
     internal static unsafe char** ForwardWidePtr(char** _Arg) => _Arg;
 
-    internal static unsafe void ConstructWidePtrWith(std.ig* _Al, char** _Ptr, char** source)
+    internal static unsafe void ConstructWidePtrWith(std.wchar_wrap_alloc* _Al, char** _Ptr, char** source)
     {
         if (_Ptr != null)
         {
@@ -659,17 +659,17 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std.ia* CopyIa(std.ia* self, std.ia* _Right) => self;
+    internal static unsafe std.wchar_allocator* CopyWcharAllocator(std.wchar_allocator* self, std.wchar_allocator* _Right) => self;
 
-    internal static unsafe std.hf* CopyHf(std.hf* self, std.hf* _Right) => self;
+    internal static unsafe std.char_allocator* CopyCharAllocator(std.char_allocator* self, std.char_allocator* _Right) => self;
 
-    internal static unsafe std.iq* AssignIq(std.iq* self, std.iq* other) => self;
+    internal static unsafe std.point_wrap_alloc* AssignPointWrapAlloc(std.point_wrap_alloc* self, std.point_wrap_alloc* other) => self;
 
-    internal static unsafe void DestroyWidePtrIg(std.ig* self, char** _Ptr) { }
+    internal static unsafe void DestroyWidePtrWcharWrapAlloc(std.wchar_wrap_alloc* self, char** _Ptr) { }
 
-    internal static unsafe void DestroyNarrowPtrIe(std.ie* self, sbyte** _Ptr) { }
+    internal static unsafe void DestroyNarrowPtrCharWrapAlloc(std.char_wrap_alloc* self, sbyte** _Ptr) { }
 
-    internal static unsafe void ConstructNarrowPtrIe(std.ie* self, sbyte** _Ptr, sbyte** source)
+    internal static unsafe void ConstructNarrowPtrCharWrapAlloc(std.char_wrap_alloc* self, sbyte** _Ptr, sbyte** source)
     {
         if (_Ptr != null)
         {
@@ -677,7 +677,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ConstructWidePtrIg(std.ig* self, char** _Ptr, char** source)
+    internal static unsafe void ConstructWidePtrWcharWrapAlloc(std.wchar_wrap_alloc* self, char** _Ptr, char** source)
     {
         if (_Ptr != null)
         {
@@ -687,7 +687,7 @@ internal partial class Module1
 
     internal static unsafe cv.KeyPoint* CopyKeyPoint(cv.KeyPoint* self, cv.KeyPoint* source)
     {
-        CopyPoint2f((cv.dq*)self, (cv.dq*)source);
+        CopyPoint2f((cv.Point2f*)self, (cv.Point2f*)source);
         *(float*)((IntPtr)self + 8) = *(float*)((IntPtr)source + 8);
         *(float*)((IntPtr)self + 12) = *(float*)((IntPtr)source + 12);
         *(float*)((IntPtr)self + 16) = *(float*)((IntPtr)source + 16);
@@ -765,7 +765,7 @@ internal partial class Module1
         *defaultVal = 128;
     }
 
-    internal static unsafe std.bk* AssignFromCString(std.bk* self, sbyte* _Ptr)
+    internal static unsafe std.@string* AssignFromCString(std.@string* self, sbyte* _Ptr)
     {
         sbyte* end;
         uint length;
@@ -795,7 +795,7 @@ internal partial class Module1
 
     internal static unsafe int GetWhiteboardStatus(AppWhiteboard* self) => *(int*)((IntPtr)self + 1232);
 
-    internal static unsafe void* DeleteBl(std.bl* self, uint flags)
+    internal static unsafe void* DeletePointVector(std.point_vector* self, uint flags)
     {
         DestroyPointVector(self);
         if ((flags & 1u) != 0u)
@@ -825,41 +825,41 @@ internal partial class Module1
         return (void*)self;
     }
 
-    internal static unsafe std.ri* SelectRiAllocator(std.ri* self, std.ri* other, std._Nil unused) => other;
+    internal static unsafe std.point2f_allocator* SelectPoint2fAllocator(std.point2f_allocator* self, std.point2f_allocator* other, std._Nil unused) => other;
 
-    internal static unsafe std.ri* RpAllocator(std.rp* self) => (std.ri*)self;
+    internal static unsafe std.point2f_allocator* Point2fVectorPairAllocator(std.point2f_vector_pair* self) => (std.point2f_allocator*)self;
 
-    internal static unsafe std.ri* RpAllocatorConst(std.rp* self) => (std.ri*)self;
+    internal static unsafe std.point2f_allocator* Point2fVectorPairAllocatorConst(std.point2f_vector_pair* self) => (std.point2f_allocator*)self;
 
-    internal static unsafe std.rr* CopyRrAllocator(std.rr* self, std.rr* _Al) => self;
+    internal static unsafe std.point2f_wrap_alloc* CopyPoint2fWrapAlloc(std.point2f_wrap_alloc* self, std.point2f_wrap_alloc* _Al) => self;
 
-    internal static unsafe void DeallocateDqRi(std.ri* self, cv.dq* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 8u);
+    internal static unsafe void DeallocatePoint2f(std.point2f_allocator* self, cv.Point2f* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 8u);
 
-    internal static unsafe cv.dq* AllocateDqRi(std.ri* self, uint _Count) => (cv.dq*)Allocate(_Count, 8u, true);
+    internal static unsafe cv.Point2f* AllocatePoint2f(std.point2f_allocator* self, uint _Count) => (cv.Point2f*)Allocate(_Count, 8u, true);
 
-    internal static unsafe std.rs* RpValue(std.rp* self) => (std.rs*)self;
+    internal static unsafe std.point2f_vector_val* Point2fVectorPairValue(std.point2f_vector_pair* self) => (std.point2f_vector_val*)self;
 
-    internal static unsafe std.rs* RpValueConst(std.rp* self) => (std.rs*)self;
+    internal static unsafe std.point2f_vector_val* Point2fVectorPairValueConst(std.point2f_vector_pair* self) => (std.point2f_vector_val*)self;
 
-    internal static unsafe uint RiMaxSize(std.ri* self, std._Nil unused) => 536870911u;
+    internal static unsafe uint Point2fAllocatorMaxSize(std.point2f_allocator* self, std._Nil unused) => 536870911u;
 
-    internal static unsafe cv.dq* AllocateDqRr(std.rr* self, uint _Count) => (cv.dq*)Allocate(_Count, 8u, true);
+    internal static unsafe cv.Point2f* AllocatePoint2f(std.point2f_wrap_alloc* self, uint _Count) => (cv.Point2f*)Allocate(_Count, 8u, true);
 
-    internal static unsafe void DeallocateDqRr(std.rr* self, cv.dq* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 8u);
+    internal static unsafe void DeallocatePoint2f(std.point2f_wrap_alloc* self, cv.Point2f* _Ptr, uint _Count) => Deallocate((void*)_Ptr, _Count, 8u);
 
-    internal static unsafe std.rr* AssignRrAllocator(std.rr* self, std.rr* other) => self;
+    internal static unsafe std.point2f_wrap_alloc* AssignPoint2fWrapAlloc(std.point2f_wrap_alloc* self, std.point2f_wrap_alloc* other) => self;
 
-    internal static unsafe uint RrMaxSizeOf(std.rr* _Al) => 536870911u;
+    internal static unsafe uint Point2fWrapAllocMaxSizeOf(std.point2f_wrap_alloc* _Al) => 536870911u;
 
-    internal static unsafe uint RrMaxSize(std.rr* self) => 536870911u;
+    internal static unsafe uint Point2fWrapAllocMaxSize(std.point2f_wrap_alloc* self) => 536870911u;
 
-    internal static unsafe cv.dq* AddressOfDq(cv.dq* _Val) => _Val;
+    internal static unsafe cv.Point2f* AddressOfPoint2f(cv.Point2f* _Val) => _Val;
 
-    internal static unsafe cv.dq* UnfancyDq(cv.dq* _Ptr) => _Ptr;
+    internal static unsafe cv.Point2f* UnfancyPoint2f(cv.Point2f* _Ptr) => _Ptr;
 
-    internal static unsafe void ConstructDqRi(std.ri* self, cv.dq* _Ptr, cv.dq* source)
+    internal static unsafe void ConstructPoint2f(std.point2f_allocator* self, cv.Point2f* _Ptr, cv.Point2f* source)
     {
-        cv.dq* place = _Ptr;
+        cv.Point2f* place = _Ptr;
         bool constructed = false;
         try
         {
@@ -878,9 +878,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ConstructDqRiFrom(std.ri* self, cv.dq* _Ptr, cv.dq* source)
+    internal static unsafe void ConstructPoint2fFrom(std.point2f_allocator* self, cv.Point2f* _Ptr, cv.Point2f* source)
     {
-        cv.dq* place = _Ptr;
+        cv.Point2f* place = _Ptr;
         bool constructed = false;
         try
         {
@@ -900,33 +900,33 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool RiAllocatorsDiffer(std.ri* _Left, std.ri* _Right) => false;
+    internal static unsafe bool Point2fAllocatorsDiffer(std.point2f_allocator* _Left, std.point2f_allocator* _Right) => false;
 
-    internal static unsafe std.bl* AddressOfBl(std.bl* _Arg) => _Arg;
+    internal static unsafe std.point_vector* AddressOfPointVector(std.point_vector* _Arg) => _Arg;
 
-    internal static unsafe std.ri* MoveRi(std.ri* _Arg) => _Arg;
+    internal static unsafe std.point2f_allocator* MovePoint2fAllocator(std.point2f_allocator* _Arg) => _Arg;
 
-    internal static unsafe std.ri* ConstructRiFromRr(std.ri* self, std.rr* _Right) => self;
+    internal static unsafe std.point2f_allocator* ConstructPoint2fAllocatorFromPoint2fWrapAlloc(std.point2f_allocator* self, std.point2f_wrap_alloc* _Right) => self;
 
-    internal static unsafe void SwapRiAllocators(std.ri* _Left, std.ri* _Right) { }
+    internal static unsafe void SwapPoint2fAllocators(std.point2f_allocator* _Left, std.point2f_allocator* _Right) { }
 
-    internal static unsafe std.rp* ConstructRp(std.rp* self, std._Zero_then_variadic_args_t tag)
+    internal static unsafe std.point2f_vector_pair* ConstructPoint2fVectorPair(std.point2f_vector_pair* self, std._Zero_then_variadic_args_t tag)
     {
-        ConstructPoint2fVector((std.rs*)self);
+        ConstructPoint2fVector((std.point2f_vector_val*)self);
         return self;
     }
 
-    internal static unsafe void DestroyDqRange(cv.dq* _First, cv.dq* _Last, std.ri* _Al) { }
+    internal static unsafe void DestroyPoint2fRange(cv.Point2f* _First, cv.Point2f* _Last, std.point2f_allocator* _Al) { }
 
-    internal static unsafe std.ri* AddressOfRi(std.ri* self) => self;
+    internal static unsafe std.point2f_allocator* AddressOfPoint2fAllocator(std.point2f_allocator* self) => self;
 
-    internal static unsafe std.rr* AddressOfRr(std.rr* self) => self;
+    internal static unsafe std.point2f_wrap_alloc* AddressOfPoint2fWrapAlloc(std.point2f_wrap_alloc* self) => self;
 
-    internal static unsafe cv.dq* ForwardDq(cv.dq* _Arg) => _Arg;
+    internal static unsafe cv.Point2f* ForwardPoint2f(cv.Point2f* _Arg) => _Arg;
 
-    internal static unsafe void ConstructDqWith(std.rr* _Al, cv.dq* _Ptr, cv.dq* source)
+    internal static unsafe void ConstructPoint2fWith(std.point2f_wrap_alloc* _Al, cv.Point2f* _Ptr, cv.Point2f* source)
     {
-        cv.dq* place = _Ptr;
+        cv.Point2f* place = _Ptr;
         bool constructed = false;
         try
         {
@@ -945,11 +945,11 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe cv.dq* MoveDq(cv.dq* _Arg) => _Arg;
+    internal static unsafe cv.Point2f* MovePoint2f(cv.Point2f* _Arg) => _Arg;
 
-    internal static unsafe void ConstructDqFromWith(std.rr* _Al, cv.dq* _Ptr, cv.dq* source)
+    internal static unsafe void ConstructPoint2fFromWith(std.point2f_wrap_alloc* _Al, cv.Point2f* _Ptr, cv.Point2f* source)
     {
-        cv.dq* place = _Ptr;
+        cv.Point2f* place = _Ptr;
         bool constructed = false;
         try
         {
@@ -969,7 +969,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool RiAllocatorsEqual(std.ri* _Left, std.ri* _Right) => true;
+    internal static unsafe bool Point2fAllocatorsEqual(std.point2f_allocator* _Left, std.point2f_allocator* _Right) => true;
 
-    internal static unsafe std.ri* ForwardRi(std.ri* _Arg) => _Arg;
+    internal static unsafe std.point2f_allocator* ForwardPoint2fAllocator(std.point2f_allocator* _Arg) => _Arg;
 }

@@ -179,12 +179,12 @@ internal partial class Module1
 		return (void*)graphics;
 	}
 
-	internal unsafe static uint GetStringLength(std.bk* str)
+	internal unsafe static uint GetStringLength(std.@string* str)
 	{
 		return (uint)(*(int*)((nint)str + 16));
 	}
 
-	internal unsafe static std.bk* AssignString(std.bk* str, sbyte* _Ptr)
+	internal unsafe static std.@string* AssignString(std.@string* str, sbyte* _Ptr)
 	{
 		uint length;
 		if (*_Ptr == 0)
@@ -204,17 +204,17 @@ internal partial class Module1
 		return StringAssign(str, _Ptr, length);
 	}
 
-	internal unsafe static std.bk* AssignString(std.bk* str, std.bk* _Right)
+	internal unsafe static std.@string* AssignString(std.@string* str, std.@string* _Right)
 	{
 		return StringAssign(str, _Right, 0u, uint.MaxValue);
 	}
 
-	internal unsafe static std.bk* SetString(std.bk* str, std.bk* _Right)
+	internal unsafe static std.@string* SetString(std.@string* str, std.@string* _Right)
 	{
 		return StringAssign(str, _Right, 0u, uint.MaxValue);
 	}
 
-	internal unsafe static std.bk* SetString(std.bk* str, sbyte* _Ptr)
+	internal unsafe static std.@string* SetString(std.@string* str, sbyte* _Ptr)
 	{
 		uint length;
 		if (*_Ptr == 0)
@@ -234,7 +234,7 @@ internal partial class Module1
 		return StringAssign(str, _Ptr, length);
 	}
 
-	internal unsafe static std.bk* ForwardString(std.bk* _Arg)
+	internal unsafe static std.@string* ForwardString(std.@string* _Arg)
 	{
 		return _Arg;
 	}
@@ -286,21 +286,21 @@ internal partial class Module1
 		return (void*)manager;
 	}
 
-	internal unsafe static std.bx* GetWideStringEnd(std.ez* str, std.bx* iterator)
+	internal unsafe static std.wstring_iterator* GetWideStringEnd(std.wstring* str, std.wstring_iterator* iterator)
 	{
 		char* data = ((8u <= (uint)(*(int*)((nint)str + 20))) ? ((char*)(*(int*)str)) : ((char*)str));
 		*(int*)iterator = (int)(*(int*)((nint)str + 16) * 2 + (nint)data);
 		return iterator;
 	}
 
-	internal unsafe static std.bx* GetWideStringBegin(std.ez* str, std.bx* iterator)
+	internal unsafe static std.wstring_iterator* GetWideStringBegin(std.wstring* str, std.wstring_iterator* iterator)
 	{
 		char* data = ((8u <= (uint)(*(int*)((nint)str + 20))) ? ((char*)(*(int*)str)) : ((char*)str));
 		*(int*)iterator = (int)data;
 		return iterator;
 	}
 
-	internal unsafe static std.bk* CopyAssignString(std.bk* str, std.bk* _Right)
+	internal unsafe static std.@string* CopyAssignString(std.@string* str, std.@string* _Right)
 	{
 		if ((nint)str != (nint)_Right)
 		{
@@ -310,27 +310,27 @@ internal partial class Module1
 		return str;
 	}
 
-	internal unsafe static std.bx* InitWideIterator(std.bx* iterator, char* _Parg, std._Container_base0* _Pstring)
+	internal unsafe static std.wstring_iterator* InitWideIterator(std.wstring_iterator* iterator, char* _Parg, std._Container_base0* _Pstring)
 	{
 		*(int*)iterator = (int)_Parg;
 		return iterator;
 	}
 
-	internal unsafe static char* GetIteratorValue(std.ia* iterator, char* _Val)
+	internal unsafe static char* GetIteratorValue(std.wchar_allocator* iterator, char* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static sbyte* GetStringPointer(std.bz* str)
+	internal unsafe static sbyte* GetStringPointer(std.string_iterator* str)
 	{
 		return (sbyte*)(*(int*)str);
 	}
 
-	internal unsafe static void InitAllocator(std.gk* container, std.hf* _Al)
+	internal unsafe static void InitAllocator(std.string_pair* container, std.char_allocator* _Al)
 	{
 	}
 
-	internal unsafe static std.ez* AssignWideString(std.ez* str, char* _Ptr)
+	internal unsafe static std.wstring* AssignWideString(std.wstring* str, char* _Ptr)
 	{
 		uint length;
 		if (*(ushort*)_Ptr == 0)
@@ -355,19 +355,19 @@ internal partial class Module1
 		return _Val;
 	}
 
-	internal unsafe static std.cc* InitConstIterator(std.cc* iterator, char* _Parg, std._Container_base0* _Pstring)
+	internal unsafe static std.wstring_const_iterator* InitConstIterator(std.wstring_const_iterator* iterator, char* _Parg, std._Container_base0* _Pstring)
 	{
 		*(int*)iterator = (int)_Parg;
 		return iterator;
 	}
 
-	internal unsafe static sbyte* GetIteratorPointer(std.cd* iterator)
+	internal unsafe static sbyte* GetIteratorPointer(std.string_const_iterator* iterator)
 	{
 		return (sbyte*)(*(int*)iterator);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsInsideWideString(std.ez* str, char* _Ptr)
+	internal unsafe static bool IsInsideWideString(std.wstring* str, char* _Ptr)
 	{
 		if (_Ptr != null)
 		{
@@ -386,22 +386,22 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorsEqual(std.cd* iterator, std.cd* _Right)
+	internal unsafe static bool IteratorsEqual(std.string_const_iterator* iterator, std.string_const_iterator* _Right)
 	{
 		return *(int*)iterator == *(int*)_Right;
 	}
 
-	internal unsafe static void CheckIteratorCompatibility(std.cd* left, std.cd* right)
+	internal unsafe static void CheckIteratorCompatibility(std.string_const_iterator* left, std.string_const_iterator* right)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool CompareContainers(std.hf* _Left, std.hf* _Right)
+	internal unsafe static bool CompareContainers(std.char_allocator* _Left, std.char_allocator* _Right)
 	{
 		return false;
 	}
 
-	internal unsafe static void SwapContainers(std.hf* _Left, std.hf* _Right)
+	internal unsafe static void SwapContainers(std.char_allocator* _Left, std.char_allocator* _Right)
 	{
 	}
 
@@ -410,27 +410,27 @@ internal partial class Module1
 		return _Val;
 	}
 
-	internal unsafe static std.ia* PassIterator(std.ia* iterator)
+	internal unsafe static std.wchar_allocator* PassIterator(std.wchar_allocator* iterator)
 	{
 		return iterator;
 	}
 
-	internal unsafe static std.ig* PassIteratorBase(std.ig* iterator)
+	internal unsafe static std.wchar_wrap_alloc* PassIteratorBase(std.wchar_wrap_alloc* iterator)
 	{
 		return iterator;
 	}
 
-	internal unsafe static int IteratorDifference(std.cd* iterator, std.cd* _Right)
+	internal unsafe static int IteratorDifference(std.string_const_iterator* iterator, std.string_const_iterator* _Right)
 	{
 		return *(int*)iterator - *(int*)_Right;
 	}
 
-	internal unsafe static int StringIteratorDifference(std.bz* iterator, std.cd* _Right)
+	internal unsafe static int StringIteratorDifference(std.string_iterator* iterator, std.string_const_iterator* _Right)
 	{
 		return *(int*)iterator - *(int*)_Right;
 	}
 
-	internal unsafe static void ConstructFromRange(std.bk* str, char* _First, char* _Last, std.forward_iterator_tag tag)
+	internal unsafe static void ConstructFromRange(std.@string* str, char* _First, char* _Last, std.forward_iterator_tag tag)
 	{
 		StringReserve(str, (uint)(int)(((nint)_Last - (nint)_First) / 2));
 		std.input_iterator_tag inputTag = default(std.input_iterator_tag);
@@ -438,16 +438,16 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ContainersCompatible(std.hf* _Left, std.hf* _Right)
+	internal unsafe static bool ContainersCompatible(std.char_allocator* _Left, std.char_allocator* _Right)
 	{
 		return true;
 	}
 
-	internal unsafe static void SwapContainers(std.hf* _Left, std.hf* _Right, std.ca tag)
+	internal unsafe static void SwapContainers(std.char_allocator* _Left, std.char_allocator* _Right, std.bool_constant tag)
 	{
 	}
 
-	internal unsafe static char* DereferenceWideIterator(std.bx* iterator)
+	internal unsafe static char* DereferenceWideIterator(std.wstring_iterator* iterator)
 	{
 		return (char*)(*(int*)iterator);
 	}
@@ -457,18 +457,18 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static std.hf* AssignContainer(std.hf* container, std.hf* _Right)
+	internal unsafe static std.char_allocator* AssignContainer(std.char_allocator* container, std.char_allocator* _Right)
 	{
 		return container;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorBasesEqual(std.ie* left, std.ie* right)
+	internal unsafe static bool IteratorBasesEqual(std.char_wrap_alloc* left, std.char_wrap_alloc* right)
 	{
 		return true;
 	}
 
-	internal unsafe static std.ie* PassIteratorArgument(std.ie* _Arg)
+	internal unsafe static std.char_wrap_alloc* PassIteratorArgument(std.char_wrap_alloc* _Arg)
 	{
 		return _Arg;
 	}
@@ -478,7 +478,7 @@ internal partial class Module1
 		return (int)(((nint)_Last - (nint)_First) / 2);
 	}
 
-	internal unsafe static std.hf* AdoptIterator(std.hf* container, std.ie* _Right)
+	internal unsafe static std.char_allocator* AdoptIterator(std.char_allocator* container, std.char_wrap_alloc* _Right)
 	{
 		return container;
 	}
@@ -488,7 +488,7 @@ internal partial class Module1
 		return (int)(((nint)_Last - (nint)_First) / 2);
 	}
 
-	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, std.bk* keyValue)
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.@string* keyName, std.@string* keyValue)
 	{
 		uint length = (uint)(*(int*)((nint)keyValue + 16));
 		sbyte* value = ((16u <= (uint)(*(int*)((nint)keyValue + 20))) ? ((sbyte*)(*(int*)keyValue)) : ((sbyte*)keyValue));
@@ -496,19 +496,19 @@ internal partial class Module1
 		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 1u, (byte*)value, length + 1u);
 	}
 
-	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, double* keyValue)
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.@string* keyName, double* keyValue)
 	{
 		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
 		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 3u, (byte*)keyValue, 8u);
 	}
 
-	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, uint* keyValue)
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.@string* keyName, uint* keyValue)
 	{
 		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
 		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 4u, (byte*)keyValue, 4u);
 	}
 
-	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.bk* keyName, int* keyValue)
+	internal unsafe static void SetRegistryValue(CRegistryKey* key, std.@string* keyName, int* keyValue)
 	{
 		sbyte* name = ((16u <= (uint)(*(int*)((nint)keyName + 20))) ? ((sbyte*)(*(int*)keyName)) : ((sbyte*)keyName));
 		RegSetValueExA((HKEY__*)(*(int*)key), name, 0u, 4u, (byte*)keyValue, 4u);
@@ -594,13 +594,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool OpenSubKey(CRegistryKey* key, std.bk* subKeyName, CRegistryKey* subKey)
+	internal unsafe static bool OpenSubKey(CRegistryKey* key, std.@string* subKeyName, CRegistryKey* subKey)
 	{
 		sbyte* name = ((16u <= (uint)(*(int*)((nint)subKeyName + 20))) ? ((sbyte*)(*(int*)subKeyName)) : ((sbyte*)subKeyName));
 		return RegOpenKeyExA((HKEY__*)(*(int*)key), name, 0u, 983103u, (HKEY__**)subKey) == 0;
 	}
 
-	internal unsafe static void DeleteSubKeyTree(CRegistryKey* key, std.bk* subKeyName)
+	internal unsafe static void DeleteSubKeyTree(CRegistryKey* key, std.@string* subKeyName)
 	{
 		sbyte* name = ((16u <= (uint)(*(int*)((nint)subKeyName + 20))) ? ((sbyte*)(*(int*)subKeyName)) : ((sbyte*)subKeyName));
 		RegDeleteTreeA((HKEY__*)(*(int*)key), name);
@@ -834,7 +834,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsStringEmpty(std.bk* str)
+	internal unsafe static bool IsStringEmpty(std.@string* str)
 	{
 		return *(int*)((nint)str + 16) == 0;
 	}

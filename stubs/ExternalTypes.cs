@@ -7,34 +7,34 @@ using System.Runtime.InteropServices;
 
 namespace std
 {
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct bk { }     // std::string
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ez { }     // std::wstring
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct bl { }     // std::vector<point>
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct bx { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct bz { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cc { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cd { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct @string { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct wstring { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct point_vector { }   // std::vector<point>
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct wstring_iterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct string_iterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct wstring_const_iterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct string_const_iterator { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct exception_ptr { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gj { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gk { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gn { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct go { }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gr { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
-    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct gs { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct hu { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct hv { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rp { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rs { }
-    internal struct ca { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct wstring_pair { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct string_pair { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct wstring_alloc { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct string_alloc { }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct wstring_val { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
+    [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct string_val { [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _Bxty { } }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct point_vector_pair { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct point_vector_val { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct point2f_vector_pair { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct point2f_vector_val { }
+    internal struct bool_constant { }
     internal struct dg { }
-    internal struct hd { }
-    internal struct hf { }
-    internal struct ia { }
-    internal struct ie { }
-    internal struct ig { }
-    internal struct iq { }
-    internal struct ri { }
-    internal struct rr { }
+    internal struct point_allocator { }
+    internal struct char_allocator { }
+    internal struct wchar_allocator { }
+    internal struct char_wrap_alloc { }
+    internal struct wchar_wrap_alloc { }
+    internal struct point_wrap_alloc { }
+    internal struct point2f_allocator { }
+    internal struct point2f_wrap_alloc { }
     internal struct rv { }
     internal struct _Any_tag { }
     internal struct _Nil { }
@@ -53,7 +53,7 @@ namespace std
 
 namespace cv
 {
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct dq { }      // Point2f
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Point2f { }
     [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct KeyPoint { }
     [StructLayout(LayoutKind.Sequential, Size = 56)] internal struct Mat { }
 }

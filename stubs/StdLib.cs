@@ -53,7 +53,7 @@ internal partial class Module1
     }
 
     // _Tidy
-    internal unsafe static void StringTidy(std.bk* str, bool built, uint newSize)
+    internal unsafe static void StringTidy(std.@string* str, bool built, uint newSize)
     {
         uint capacity = StringCapacity(str);
         if (built && capacity >= 16u)
@@ -66,25 +66,25 @@ internal partial class Module1
     }
 
     // assign(ptr, count)
-    internal unsafe static std.bk* StringAssign(std.bk* str, sbyte* ptr, uint count) => (std.bk*)AssignChars(str, ptr, count, 1u);
+    internal unsafe static std.@string* StringAssign(std.@string* str, sbyte* ptr, uint count) => (std.@string*)AssignChars(str, ptr, count, 1u);
 
     // assign(right, offset, count)
-    internal unsafe static std.bk* StringAssign(std.bk* str, std.bk* right, uint offset, uint count)
+    internal unsafe static std.@string* StringAssign(std.@string* str, std.@string* right, uint offset, uint count)
     {
         uint size = *(uint*)((byte*)right + 16);
         if (offset > size)
         {
             ThrowLengthError();
         }
-        return (std.bk*)AssignChars(str, StringData(right, 1u) + offset, Math.Min(count, size - offset), 1u);
+        return (std.@string*)AssignChars(str, StringData(right, 1u) + offset, Math.Min(count, size - offset), 1u);
     }
 
-    internal unsafe static std.bk* StringConstructCopy(std.bk* str, std.bk* right) => StringAssign(str, right, 0u, uint.MaxValue);
+    internal unsafe static std.@string* StringConstructCopy(std.@string* str, std.@string* right) => StringAssign(str, right, 0u, uint.MaxValue);
 
-    internal unsafe static std.ez* WideStringAssign(std.ez* str, char* ptr, uint count) => (std.ez*)AssignChars(str, ptr, count, 2u);
+    internal unsafe static std.wstring* WideStringAssign(std.wstring* str, char* ptr, uint count) => (std.wstring*)AssignChars(str, ptr, count, 2u);
 
     // find(ptr, offset, count)
-    internal unsafe static uint StringFind(std.bk* str, sbyte* ptr, uint offset, uint count)
+    internal unsafe static uint StringFind(std.@string* str, sbyte* ptr, uint offset, uint count)
     {
         uint size = *(uint*)((byte*)str + 16);
         byte* data = StringData(str, 1u);
@@ -99,10 +99,10 @@ internal partial class Module1
     }
 
     // reserve
-    internal unsafe static void StringReserve(std.bk* str, uint count) => ReserveString(str, count, 1u);
+    internal unsafe static void StringReserve(std.@string* str, uint count) => ReserveString(str, count, 1u);
 
     // append a range of wide characters, narrowed
-    internal unsafe static void StringAppendNarrowed(std.bk* str, char* first, char* last, std.input_iterator_tag tag)
+    internal unsafe static void StringAppendNarrowed(std.@string* str, char* first, char* last, std.input_iterator_tag tag)
     {
         uint size = *(uint*)((byte*)str + 16);
         uint count = (uint)(last - first);
@@ -119,27 +119,27 @@ internal partial class Module1
     internal static void ThrowLengthError() => throw new InvalidOperationException("string too long");
 
     // std::vector<point>: constructor, clear, destructor
-    internal unsafe static std.bl* ConstructPointVector(std.bl* vector)
+    internal unsafe static std.point_vector* ConstructPointVector(std.point_vector* vector)
     {
-        ZeroVectorPointers((std.hv*)vector);
+        ZeroVectorPointers((std.point_vector_val*)vector);
         return vector;
     }
 
-    internal unsafe static void ClearPointVector(std.bl* vector) => *(uint*)((byte*)vector + 4) = *(uint*)vector;
+    internal unsafe static void ClearPointVector(std.point_vector* vector) => *(uint*)((byte*)vector + 4) = *(uint*)vector;
 
-    internal unsafe static void DestroyPointVector(std.bl* vector)
+    internal unsafe static void DestroyPointVector(std.point_vector* vector)
     {
         uint first = *(uint*)vector;
         if (first != 0u)
         {
             Deallocate((void*)(nint)first, (*(uint*)((byte*)vector + 8) - first) / 16u, 16u);
         }
-        ZeroVectorPointers((std.hv*)vector);
+        ZeroVectorPointers((std.point_vector_val*)vector);
     }
 
-    internal unsafe static void ConstructPoint2fVector(std.rs* vector) => ZeroVectorPointers((std.hv*)vector);
+    internal unsafe static void ConstructPoint2fVector(std.point2f_vector_val* vector) => ZeroVectorPointers((std.point_vector_val*)vector);
 
-    internal unsafe static void ZeroVectorPointers(std.hv* vector) => libc_memset((IntPtr)vector, 0, (UIntPtr)12u);
+    internal unsafe static void ZeroVectorPointers(std.point_vector_val* vector) => libc_memset((IntPtr)vector, 0, (UIntPtr)12u);
 
     internal unsafe static point* ZeroPoint(point* value)
     {
@@ -148,7 +148,7 @@ internal partial class Module1
     }
 
     // cv::Point2f copy
-    internal unsafe static cv.dq* CopyPoint2f(cv.dq* value, cv.dq* source)
+    internal unsafe static cv.Point2f* CopyPoint2f(cv.Point2f* value, cv.Point2f* source)
     {
         *(long*)value = *(long*)source;
         return value;
