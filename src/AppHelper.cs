@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using OmniDeviceApp;
 
 public partial class AppHelper : IDisposable
 {
@@ -47,7 +48,7 @@ public partial class AppHelper : IDisposable
         {
             appWBVideoDlg.OnAutoUpdateNotification(updateNotificationType, dwParam);
         }
-        else if (updateNotificationType == 1)
+        else if (updateNotificationType == (uint)Lib.AppAutoUpdate_Notification.kAutoUpdate_Notification_UpgradePrompt)
         {
             m_newUpdateAvailable = true;
         }
@@ -66,8 +67,7 @@ public partial class AppHelper : IDisposable
         m_boardPrepared = false;
         m_openCLInitialized = false;
         std.point_vector* mouse_points = (std.point_vector*)Module1.@new(12u);
-        std.point_vector* result = ((mouse_points != null) ? Module1.ConstructPointVector(mouse_points) : null);
-        m_mouse_points = result;
+        m_mouse_points = ((mouse_points != null) ? Module1.ConstructPointVector(mouse_points) : null);
         initAutoUpdate();
     }
 
@@ -99,39 +99,39 @@ public partial class AppHelper : IDisposable
     {
         m_boardPrepared = false;
         m_alignmentDataRead = false;
-        AppWhiteboard* ptr = (AppWhiteboard*)Module1.@new(1368u);
-        bool flag = false;
-        AppWhiteboard* result;
+        AppWhiteboard* memory = (AppWhiteboard*)Module1.@new(1368u);
+        bool constructed = false;
+        AppWhiteboard* whiteboard;
         try
         {
-            if (ptr != null)
+            if (memory != null)
             {
-                result = Module1.ConstructWhiteboard(ptr);
-                flag = true;
+                whiteboard = Module1.ConstructWhiteboard(memory);
+                constructed = true;
             }
             else
             {
-                result = null;
-                flag = true;
+                whiteboard = null;
+                constructed = true;
             }
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
-                Module1.delete(ptr, 1368u);
+                Module1.delete(memory, 1368u);
             }
         }
-        Module1.m_AppWhiteboard = result;
+        Module1.m_AppWhiteboard = whiteboard;
     }
 
     public unsafe void CloseWBDetectionLib()
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            AppWhiteboard* m_AppWhiteboard = Module1.m_AppWhiteboard;
-            Module1.DestroyEngine(Module1.m_AppWhiteboard);
-            Module1.delete(m_AppWhiteboard, 1368u);
+            AppWhiteboard* whiteboard = Module1.m_AppWhiteboard;
+            Module1.DestroyEngine(whiteboard);
+            Module1.delete(whiteboard, 1368u);
             Module1.m_AppWhiteboard = null;
         }
     }
@@ -195,12 +195,8 @@ public partial class AppHelper : IDisposable
             }
             m_appWBVideoDlg = null;
         }
-        AppWBVideoDlg appWBVideoDlg2 = new AppWBVideoDlg(m_AppView, m_AppController);
-        m_appWBVideoDlg = appWBVideoDlg2;
-        if (appWBVideoDlg2 != null)
-        {
-            appWBVideoDlg2.setAutoUpdatePtr(m_AutoUpdate);
-        }
+        m_appWBVideoDlg = new AppWBVideoDlg(m_AppView, m_AppController);
+        m_appWBVideoDlg.setAutoUpdatePtr(m_AutoUpdate);
         if (m_newUpdateAvailable)
         {
             m_appWBVideoDlg.OnAutoUpdateDownloadAvailable(1u, 0u);

@@ -37,18 +37,18 @@ public partial class AppWBSelectionDlg : AppForm
 
     public unsafe AppWBSelectionDlg(AppView parent, AppController appController, quadrilateral* initialQuad)
     {
-        bool flag = false;
+        bool constructed = false;
         try
         {
             m_pAppView = parent;
             m_AppController = appController;
             InitVars();
             InitUI();
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 base.Dispose(true);
             }
@@ -57,18 +57,18 @@ public partial class AppWBSelectionDlg : AppForm
 
     public AppWBSelectionDlg(AppView parent, AppController appController)
     {
-        bool flag = false;
+        bool constructed = false;
         try
         {
             m_pAppView = parent;
             m_AppController = appController;
             InitVars();
             InitUI();
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 base.Dispose(true);
             }
@@ -164,9 +164,8 @@ public partial class AppWBSelectionDlg : AppForm
         WhiteboardContext* mWBContext = m_WBContext;
         if (mWBContext != null)
         {
-            WhiteboardContext* ptr = mWBContext;
-            Module1.DestroyWhiteboardContext(ptr);
-            Module1.delete(ptr, 216u);
+            Module1.DestroyWhiteboardContext(mWBContext);
+            Module1.delete(mWBContext, 216u);
             m_WBContext = null;
         }
         HDC__* mHDCMemBmp = m_hDCMemBmp;

@@ -269,14 +269,14 @@ internal partial class Module1
     // YUY2 to the RGB24 preview (B, G, R), 1024x288
     internal unsafe static bool ScaleFrame(USBVideoDevice* device, byte* inputFrame, uint inputFrameSize, uint inputFrameW, uint inputFrameHeight, byte** outputFrame, uint* outputFrameSize, uint* outputFrameWidth, uint* outputFrameHeight)
     {
-        byte* output = (byte*)@new(1024u * 864u);
+        byte* output = (byte*)@new(PreviewWidth * PreviewHeight * 3u);
         byte* pixel = output;
-        for (uint y = 0u; y < 288u; y++)
+        for (uint y = 0u; y < PreviewHeight; y++)
         {
-            byte* row = inputFrame + y * inputFrameHeight / 288u * inputFrameW * 2u;
-            for (uint x = 0u; x < 1024u; x++, pixel += 3)
+            byte* row = inputFrame + y * inputFrameHeight / PreviewHeight * inputFrameW * 2u;
+            for (uint x = 0u; x < PreviewWidth; x++, pixel += 3)
             {
-                uint sx = x * inputFrameW / 1024u;
+                uint sx = x * inputFrameW / PreviewWidth;
                 byte* pair = row + (sx & ~1u) * 2u;
                 int c = 298 * (pair[(sx & 1u) * 2u] - 16) + 128, d = pair[1] - 128, e = pair[3] - 128;
                 pixel[0] = ClampByte((c + 516 * d) >> 8);
@@ -285,9 +285,9 @@ internal partial class Module1
             }
         }
         *outputFrame = output;
-        *outputFrameSize = 1024u * 864u;
-        *outputFrameWidth = 1024u;
-        *outputFrameHeight = 288u;
+        *outputFrameSize = PreviewWidth * PreviewHeight * 3u;
+        *outputFrameWidth = PreviewWidth;
+        *outputFrameHeight = PreviewHeight;
         return true;
     }
 
@@ -368,16 +368,16 @@ internal partial class Module1
     // the frame for the camera's states: black, at the capture resolution, with its preview
     internal unsafe static void InitCameraStateManager(CameraStateManager* manager)
     {
-        uint* frame = (uint*)@new(3840u * 1080u * 2u);
-        for (uint i = 0u; i < 3840u * 1080u / 2u; i++)
+        uint* frame = (uint*)@new(FullFrameWidth * FullFrameHeight * 2u);
+        for (uint i = 0u; i < FullFrameWidth * FullFrameHeight / 2u; i++)
         {
             frame[i] = 0x80108010u;
         }
-        *(int*)((nint)manager + 24) = (int)@new(1024u * 864u);
-        libc_memset((IntPtr)(*(int*)((nint)manager + 24)), 0, (UIntPtr)(1024u * 864u));
+        *(int*)((nint)manager + 24) = (int)@new(PreviewWidth * PreviewHeight * 3u);
+        libc_memset((IntPtr)(*(int*)((nint)manager + 24)), 0, (UIntPtr)(PreviewWidth * PreviewHeight * 3u));
         *(int*)((nint)manager + 32) = (int)frame;
-        *(int*)((nint)manager + 36) = 3840;
-        *(int*)((nint)manager + 40) = 1080;
+        *(int*)((nint)manager + 36) = FullFrameWidth;
+        *(int*)((nint)manager + 40) = FullFrameHeight;
     }
 
     internal unsafe static void FreeOwnedFrameBuffer(uint owned)

@@ -204,15 +204,15 @@ internal partial class Module1 {
         }
         return (int)attributes & 16;
     }
-    internal static unsafe int ToLowerChar(i.__l2.vd* lambda, byte c) {
+    internal static unsafe int ToLowerChar(lambdas.__l2.to_lower* lambda, byte c) {
         return tolower(c);
     }
-    internal static unsafe int ToLowerChar(i.__l10.ve* lambda, byte c) {
+    internal static unsafe int ToLowerChar(lambdas.__l10.to_lower* lambda, byte c) {
         return tolower(c);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool WideStringEmpty(std.wstring* text) {
-        return (byte)(*(int*)((nint)text + 16) == 0 ? 1 : 0) != 0;
+        return *(int*)((nint)text + 16) == 0;
     }
     internal static unsafe uint WideStringSize(std.wstring* text) {
         return (uint)(*(int*)((nint)text + 16));
@@ -420,13 +420,7 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool isInside(int circle_x, int circle_y, int rad, int x, int y) {
         int dx = x - circle_x;
-        int inside;
-        if ((y - circle_y) * (y - circle_y) + dx * dx > rad * rad) {
-            inside = 0;
-        } else {
-            inside = 1;
-        }
-        return inside != 0;
+        return (y - circle_y) * (y - circle_y) + dx * dx <= rad * rad;
     }
     internal static unsafe void* DeleteWhiteboardContext(WhiteboardContext* context, uint flags) {
         DestroyWhiteboardContext(context);
@@ -640,7 +634,7 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IntsEqual(int* _Left, int* _Right) {
-        return (byte)(*_Left == *_Right ? 1 : 0) != 0;
+        return *_Left == *_Right;
     }
     internal static int NoIndex() {
         return -1;

@@ -753,7 +753,7 @@ internal partial class Module1
         uint device = (uint)(*(int*)((IntPtr)self + 88));
         if (device != 0u)
         {
-            SetCaptureSize(device, 3840u, 1080u);
+            SetCaptureSize(device, FullFrameWidth, FullFrameHeight);
         }
     }
 

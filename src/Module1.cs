@@ -126,9 +126,9 @@ internal partial class Module1
 			*(int*)frameHeight = (int)height;
 			*(int*)yuvFrameSize = *(int*)frameWidth * (int)height * 2;
 			*(int*)scaledFrame = *(int*)((nint)manager + 24);
-			*(int*)scaledFrameW = 1024;
-			*(int*)scaledFrameH = 288;
-			*(int*)scaledFrameSize = *(int*)scaledFrameW * 864;
+			*(int*)scaledFrameW = PreviewWidth;
+			*(int*)scaledFrameH = PreviewHeight;
+			*(int*)scaledFrameSize = *(int*)scaledFrameW * PreviewHeight * 3;
 		}
 	}
 
@@ -751,7 +751,7 @@ internal partial class Module1
 
 	internal unsafe static void ResetCameraState(USBVideoDevice* device)
 	{
-		*(int*)((nint)device + 192) = 5;
+		*(int*)((nint)device + 192) = (int)CAMERA_STATE.NOT_CONNECTED;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -773,8 +773,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool OpenDevice(USBVideoDevice* device, sbyte* deviceName)
 	{
-		int result = ((*(int*)((nint)device + 192) != 5) ? 1 : 0);
-		return result != 0;
+		return *(int*)((nint)device + 192) != (int)CAMERA_STATE.NOT_CONNECTED;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

@@ -86,10 +86,10 @@ namespace Gdiplus
     internal struct GpStringFormat { }
 }
 
-namespace i
+namespace lambdas
 {
-    internal static class __l2 { internal struct vd { } }
-    internal static class __l10 { internal struct ve { } }
+    internal static class __l2 { internal struct to_lower { } }
+    internal static class __l10 { internal struct to_lower { } }
 }
 
 namespace CrtImplementationDetails
