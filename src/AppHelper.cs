@@ -208,7 +208,7 @@ public partial class AppHelper : IDisposable
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.EnableEngineFeature(Module1.m_AppWhiteboard, enable);
+            Module1.EnableBrightnessEnhancement(Module1.m_AppWhiteboard, enable);
         }
     }
 
@@ -216,7 +216,7 @@ public partial class AppHelper : IDisposable
     {
         if (Module1.m_AppWhiteboard != null)
         {
-            Module1.EnableEngineOverlay(Module1.m_AppWhiteboard, enable);
+            Module1.EnableContrastEnhancement(Module1.m_AppWhiteboard, enable);
         }
     }
 

@@ -721,13 +721,13 @@ internal partial class Module1 {
         }
         return index;
     }
-    internal static unsafe void EnableEngineFeature(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
+    internal static unsafe void EnableBrightnessEnhancement(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
             SetEngineBrightnessEnhancement(engine, enable);
         }
     }
-    internal static unsafe void EnableEngineOverlay(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
+    internal static unsafe void EnableContrastEnhancement(AppWhiteboard* whiteboard, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
         uint engine = (uint)(*(int*)((nint)whiteboard + 1360));
         if (engine != 0u) {
             SetEngineContrastEnhancement(engine, enable);
